@@ -28,9 +28,9 @@ public class AssetBundleManager : MonoBehaviour
 	public float downloadingProgress;
 	
     [HideInInspector]
-    public AssetBundle loadedAssetBundle = new AssetBundle();
+    public AssetBundle loadedAssetBundle = null;
 
-    private AssetBundle assetBundleDownloadOnly = new AssetBundle();
+    private AssetBundle assetBundleDownloadOnly = null;
     
     public Dictionary<string, int> levelsAndVersions;
 
@@ -44,7 +44,9 @@ public class AssetBundleManager : MonoBehaviour
 
 	private bool hasConnection = true;
 	
-	private string assetsPathXML = "http://www.content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
+	public string assetsPathXML = "http://www.content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
+
+	public string connectionCheckURL = "https://www.google.com";
 
 	private static AssetBundleManager instance;
 
@@ -149,7 +151,7 @@ public class AssetBundleManager : MonoBehaviour
 	
 	IEnumerator CheckInternetConnection()
 	{
-		WWW www = new WWW("https://www.google.com");
+		WWW www = new WWW(connectionCheckURL);
 		yield return www;
                      
 		if (!string.IsNullOrEmpty(www.error))

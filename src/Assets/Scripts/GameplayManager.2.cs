@@ -470,9 +470,9 @@ public partial class GameplayManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.2f);
 
-        SoundManager.Instance.Play_GameCountdown();
+        SoundManager.Instance.Play_ReadyGoCountdown();
 
-        LevelControler.Instance.mosaicGamePanelHolder.GetComponent<MosaicGameManager>().StartCountdown();
+        LevelControler.Instance.mosaicGamePanelHolder.GetComponent<MosaicGameManager>().StartGame();
 
         for (float i = 3; i > 0; i -= Time.deltaTime)
         {

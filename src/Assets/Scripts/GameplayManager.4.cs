@@ -317,7 +317,7 @@ public partial class GameplayManager : MonoBehaviour {
 			if (LevelControler.Instance.fillStarButton.gameObject.activeInHierarchy) {
 				LevelControler.Instance.fillStarButton.enabled = false;
 			}
-			StartCoroutine (BackToMainMenuCoroutine ());
+			StartCoroutine (PlayLoadingDepartToMainMenu ());
 			SoundManager.Instance.Play_ButtonClick ();
 			SoundManager.Instance.Stop_GameplayMusic ();
 			SoundManager.Instance.buttonArriveLevelFinish.pitch = 1;

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using GoogleMobileAds.Api;
 using GoogleMobileAds;
+using TMPro;
 
 public class LevelControler : MonoBehaviour
 {
@@ -269,5 +270,23 @@ public class LevelControler : MonoBehaviour
     public Text rateButtonText;                   //--rate button text
 
     public Text rateLaterButtonText;              //--later button text
+
+    //--------------------PANELS AND ANIMATORS
+    public GameObject mainMenu;                         //--main menu panel
+    public GameObject gamePanel;                        //--ready/go game panel
+    public Animator gamePanelAnimator;
+    public Animator gameOverPanelAnimator;
+    public Animator leftPanelAnimator;
+    public Animator rightPanelAnimator;
+    public Animator loadingAnimator;
+    public Animator readyGoAnimator;
+    public Animator cardsCollectedAnimator;
+    public Animator coinsCollectedAnimator;
+    public Animator backgroundButtonAnimator;
+    public Animator plusStarOneToZeroAnimator;
+    public Animator minusStarOneToZeroAnimator;
+    public Text starsText;                              //--total stars text
+    public TextMeshProUGUI startGameTimerText;          //--countdown before the game starts
+    public GameObject pointsBarHolder;                  //--bonus points bar fill
 
 }

@@ -22,6 +22,13 @@ public class GlobalVariables : MonoBehaviour
 
 	public static int gameMode;
 
+	public enum GameMode { Classic, TimeAttack, HiddenPictures, Silhouettes, JumbledWords, Flashlight, SceneParts, FindTheDifference, Mosaic, Memory, Boss }	// Boss = the story levels
+
+	public const int storyMode = (int)GameMode.Boss;
+	public static bool isStoryMode { get { return gameMode == storyMode; } }
+	public static bool isMemoryGame { get { return gameMode == (int)GameMode.Memory; } }
+	public static bool isScrambledWords { get { return gameMode == (int)GameMode.JumbledWords; } }
+
 	// 1 = normal
 	// 2 = time attack
 

@@ -47,6 +47,7 @@ public class SoundManager : MonoBehaviour {
 	public AudioSource coinsArriveLevelFinish;
 	public AudioSource buttonArriveLevelFinish;
 	public AudioSource coinsLoading;
+	public AudioSource soundStarMinus;
 
 	private static SoundManager instance;
 	public static SoundManager Instance {
@@ -309,6 +310,12 @@ public class SoundManager : MonoBehaviour {
 	{
 		if(soundReadyGoCountdown != null && soundOn == 1 && !forceTurnOff)
 			soundReadyGoCountdown.Play();
+	}
+
+	public void Play_StarMinus()
+	{
+		if(soundStarMinus != null && soundOn == 1 && !forceTurnOff)
+			soundStarMinus.Play();
 	}
 
 	public void Play_ShowMenuAnimation()

@@ -6,6 +6,15 @@ using System.Collections.Generic;
 
 public partial class GameplayManager : MonoBehaviour {
 
+	int scoreTemp;	//--score when the multiplier was last worked out
+
+	//--the multiplier holds while the bonus bar runs, and is back to 1 once it is empty
+	void CalculateCurrentMultiplier(){
+		if (bonusTimerStartTime + bonusTime <= Time.time) {
+			currentBonusPointsMultiplier = 1;
+		}
+	}
+
 	public void ObjectMissAnimationPlay(){
 		for (int i = 0; i < LevelControler.Instance.missGraphicsPool.Length; i++) {
 
@@ -233,13 +242,6 @@ public partial class GameplayManager : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator PLayHintButtonAnimation(){
-		while (!gamePaused) {
-			LevelControler.Instance.hintHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("HintIdle", 0, 0f);
-			yield return new WaitForSecondsRealtime(30f);
-		}
-	}
-
 	IEnumerator HintProgressCoroutine(){
 		var timeToFill=0f;
 		if (hintValue == 0) {
@@ -275,21 +277,8 @@ public partial class GameplayManager : MonoBehaviour {
 		hintTimeLeftWhenPaused = 0f;
 	}
 
-	IEnumerator BonusProgresBarCoroutine(){
-		LevelControler.Instance.bonusProgresBarHolder.SetActive (true);
-		while (bonusTimerStartTime + bonusTime > Time.time) {
-			if(scoreTemp!=score){
-				CalculateCurrentMultiplier();
-				scoreTemp = score;
-			}
-			LevelControler.Instance.pointsBarHolder.GetComponent<Image> ().fillAmount = (Time.time - bonusTimerStartTime) / bonusTime;
-			yield return null;
-		}
-		LevelControler.Instance.bonusProgresBarHolder.SetActive (false);
-	}
-
 	IEnumerator BonusProgresBarCoroutineAfterPause(){
-		LevelControler.Instance.bonusProgresBarHolder.SetActive (true);
+		LevelControler.Instance.bonusProgressHolder.SetActive (true);
 		bonusTimerStartTime = bonusTimerStartTime + Time.time - bonusTimeLeftWhenPaused;
 		while (bonusTimerStartTime + bonusTime > Time.time) {
 			if(scoreTemp!=score){
@@ -299,7 +288,7 @@ public partial class GameplayManager : MonoBehaviour {
 			LevelControler.Instance.pointsBarHolder.GetComponent<Image> ().fillAmount = (Time.time - bonusTimerStartTime) / bonusTime;
 			yield return null;
 		}
-		LevelControler.Instance.bonusProgresBarHolder.SetActive (false);
+		LevelControler.Instance.bonusProgressHolder.SetActive (false);
 		bonusTimeLeftWhenPaused = 0f;
 	}
 	
@@ -355,26 +344,6 @@ public partial class GameplayManager : MonoBehaviour {
 		}
 	}
 
-	IEnumerator SceneHolderEnable(){
-		var lerpedPosition = SceneHolder.transform.localPosition;
-		while (lerpedPosition != new Vector3(0f,0f,0f)) {
-			SceneHolder.transform.localPosition=Vector3.MoveTowards(lerpedPosition,new Vector3(0f,0f,0f),500f*Time.deltaTime/slideSpeed);
-			lerpedPosition=SceneHolder.transform.localPosition;
-			yield return null;
-		}
-		SceneHolder.transform.localPosition = new Vector3 (0f, 0f, 0f);
-	}
-
-	IEnumerator SceneHolderDisable(){
-		var lerpedPosition = SceneHolder.transform.localPosition;
-		while (lerpedPosition != new Vector3(5000f,0f,0f)) {
-			SceneHolder.transform.localPosition=Vector3.MoveTowards(SceneHolder.transform.localPosition,new Vector3(5000f,0f,0f),500f*Time.deltaTime/slideSpeed);
-			lerpedPosition=SceneHolder.transform.localPosition;
-			yield return null;
-		}
-		SceneHolder.transform.localPosition = new Vector3 (5000f, 0f, 0f);
-		}
-	
 	public void UnpauseGame(){
 		if (gameStarted&&gamePaused || LevelControler.Instance.shopPopup.activeInHierarchy) {
 			gamePaused = false;

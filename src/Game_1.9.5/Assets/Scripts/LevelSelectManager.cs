@@ -1,0 +1,106 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Main-menu world and level choice. Sits in the MainMenu scene; its scene references come from LevelSelectControler.
+public class LevelSelectManager : MonoBehaviour
+{
+	public static LevelSelectManager levelSelectManager;
+
+	public int selectedWorld;
+
+	void Awake()
+	{
+		levelSelectManager = this;
+		selectedWorld = GlobalVariables.selectedWorld;
+	}
+
+	// shows the level list of that world (child <world> of levelsScrollRectsHolder) with its locked levels and stars
+	public void WorldSelected(int world)
+	{
+		selectedWorld = world;
+		GlobalVariables.selectedWorld = world;
+
+		Transform levelLists = LevelSelectControler.Instance.levelsScrollRectsHolder.transform;
+
+		for (int i = 0; i < levelLists.childCount; i++)
+		{
+			levelLists.GetChild(i).gameObject.SetActive(i == world);
+		}
+
+		if (world >= levelLists.childCount)
+		{
+			return;
+		}
+
+		LevelInterface[] levelCards = levelLists.GetChild(world).gameObject.GetComponentsInChildren<LevelInterface>();
+
+		for (int level = 0; level < levelCards.Length && level < GlobalVariables.levelStars[world].Count; level++)
+		{
+			int stars = GlobalVariables.levelStars[world][level];
+			LevelInterface card = levelCards[level];
+
+			card.lockedHolder.SetActive(stars == -1);
+			card.unlockedHolder.SetActive(stars != -1);
+
+			Image[] starFillImages = { card.star1FillImage, card.star2FillImage, card.star3FillImage, card.star4FillImage, card.star5FillImage };
+			for (int star = 0; star < starFillImages.Length; star++)
+			{
+				starFillImages[star].fillAmount = star < stars ? 1f : 0f;
+			}
+		}
+	}
+
+	public void LevelSelected(int level)
+	{
+		if (GlobalVariables.levelStars[selectedWorld][level] == -1)
+		{
+			SoundManager.Instance.Play_LockedWorldClick();
+			return;
+		}
+
+		GlobalVariables.selectedWorld = selectedWorld;
+		GlobalVariables.selectedLevel = level;
+		GlobalVariables.gameMode = GlobalVariables.levelTypes[selectedWorld][level];
+		GlobalVariables.locationIndex = GlobalVariables.levelLocations[selectedWorld][level];
+
+		if (GlobalVariables.locationIndex == 0 && GlobalVariables.storyLocations.Count > 0)
+		{
+			GlobalVariables.locationIndex = int.Parse(GlobalVariables.storyLocations[GlobalVariables.storyLocations.Count - 1]);
+		}
+
+		LevelSelectControler.Instance.clickBlocker.SetActive(true);
+		SoundManager.Instance.Play_LevelSelected();
+
+		// downloads the level's bundle first when its location needs one, then comes back to LoadLevelAfterDelay
+		if (AssetBundleManager.Instance != null)
+		{
+			AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
+		}
+		else
+		{
+			StartCoroutine(LoadLevelAfterDelay(2.0f));
+		}
+	}
+
+	public IEnumerator LoadLevelAfterDelay(float delay)
+	{
+		GlobalVariables.sceneToLoad = "Level";
+		LevelSelectControler.Instance.loadingHolder.SetActive(true);
+		SoundManager.Instance.Stop_MenuMusic();
+
+		yield return new WaitForSeconds(delay);
+
+		Application.LoadLevel("LoadingScene");
+	}
+
+	public IEnumerator ShowPlusCoinsAnimation()
+	{
+		LevelSelectControler.Instance.plusCoinsNumberText.text = "+" + GlobalVariables.coinsForWatchedVideo.ToString();
+		LevelSelectControler.Instance.plusCoinsHolder.SetActive(true);
+
+		yield return new WaitForSeconds(2.5f);
+
+		LevelSelectControler.Instance.plusCoinsHolder.SetActive(false);
+	}
+}

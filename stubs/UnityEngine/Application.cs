@@ -1,0 +1,114 @@
+// Stand-in for UnityEngine's Application, Debug/ILogger, UnityException and the inspector attributes (Unity engine):
+// scene loads go through EngineHost, OpenURL/Quit are recorded there, logs are kept in EngineHost.Logs.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		public static string identifier => EngineHost.ApplicationIdentifier;
+		public static int loadedLevel => EngineHost.BuildScenes.IndexOf(EngineHost.activeScene);
+		public static string loadedLevelName => EngineHost.activeScene;
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				Directory.CreateDirectory(EngineHost.PersistentDataPath);
+				return EngineHost.PersistentDataPath;
+			}
+		}
+
+		public static void LoadLevel(string name) => EngineHost.RequestLoad(name);
+
+		public static AsyncOperation LoadLevelAsync(string levelName) => EngineHost.RequestLoadAsync(levelName);
+
+		public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
+
+		public static void Quit() => EngineHost.QuitCalled = true;
+	}
+
+	public interface ILogger
+	{
+		bool logEnabled { get; set; }
+		void Log(object message);
+	}
+
+	sealed class Logger : ILogger
+	{
+		public bool logEnabled { get; set; } = true;
+
+		public void Log(object message) => Debug.Write("Log", message);
+	}
+
+	public static class Debug
+	{
+		static readonly Logger instance = new Logger();
+
+		public static ILogger logger => instance;
+		public static ILogger unityLogger => instance;
+
+		internal static void Write(string kind, object message)
+		{
+			if (!instance.logEnabled)
+				return;
+			string line = kind + ": " + (message ?? "Null");
+			EngineHost.Logs.Add(line);
+			if (EngineHost.LogToConsole)
+				Console.WriteLine(line);
+		}
+
+		public static void Log(object message) { Write("Log", message); }
+		public static void LogWarning(object message) { Write("Warning", message); }
+		public static void LogError(object message) { Write("Error", message); }
+	}
+
+	public class UnityException : Exception
+	{
+		public UnityException()
+		{
+		}
+
+		public UnityException(string message) : base(message)
+		{
+		}
+
+		public UnityException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
+	}
+
+	public abstract class PropertyAttribute : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute
+	{
+		public readonly string header;
+
+		public HeaderAttribute(string header) => this.header = header;
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TooltipAttribute : PropertyAttribute
+	{
+		public readonly string tooltip;
+
+		public TooltipAttribute(string tooltip) => this.tooltip = tooltip;
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+
+		public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+	}
+}

@@ -1,0 +1,64 @@
+using UnityEngine;
+
+// The Splash scene as Unity holds it: the persistent managers, each on its own object.
+public static class SplashScene
+{
+	public const string Offline = "http://127.0.0.1:9/";	// nothing listens here: the content server is out of reach
+
+	public static GlobalVariables Build(string contentServer = Offline)
+	{
+		GlobalVariables globalVariables = null;
+		CrossPromotion.testURL = contentServer;
+		CrossPromotion.assetsPathXML = contentServer + "CrossPromotionPath.xml";
+		EngineHost.Build(() =>
+		{
+			GameObject global = new GameObject("GlobalVariables");
+			global.AddComponent<LanguageManager>();
+			globalVariables = global.AddComponent<GlobalVariables>();
+			globalVariables.listOfGameplayIcons = new GameObject[11];
+			for (int i = 0; i < 11; i++)
+			{
+				globalVariables.listOfGameplayIcons[i] = new GameObject("GameplayIcon" + i);
+				globalVariables.listOfGameplayIcons[i].transform.SetParent(global.transform);
+			}
+			global.AddComponent<TipsManager>();
+
+			SoundManager sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+			sound.menuMusic = new[] { Audio(sound, "MenuMusic", 60f) };
+			sound.gameplayMusic = new[] { Audio(sound, "GameplayMusic", 60f) };
+			sound.soundButtonClick = Audio(sound, "ButtonClick", 0.2f);
+
+			GameObject fakeLoading = new GameObject("FakeLoading");
+			fakeLoading.AddComponent<FakeLoading>();
+			GameObject popup = Child(fakeLoading, "LoadingPopup");
+			Child(popup, "Background");
+			Child(popup, "Spinner");
+			popup.SetActive(false);
+
+			new GameObject("ZenvirixCMS").AddComponent<ZenvirixCMS>();
+			new GameObject("ZenvirixAndroidInApps").AddComponent<ZenvirixAndroidInApps>();
+			new GameObject("CrossPromotion").AddComponent<CrossPromotion>();
+			AssetBundleManager bundles = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+			bundles.assetsPathXML = contentServer + "AssetbundlesPath.xml";
+			bundles.connectionCheckURL = contentServer;
+
+			Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
+			camera.tag = "MainCamera";
+		});
+		return globalVariables;
+	}
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.SetParent(parent.transform);
+		return child;
+	}
+
+	public static AudioSource Audio(Component owner, string name, float length)
+	{
+		AudioSource source = Child(owner.gameObject, name).AddComponent<AudioSource>();
+		source.clip = EngineHost.CreateAudioClip(name, length);
+		return source;
+	}
+}
