@@ -20,6 +20,8 @@ public static class Program
 			fakeLoading.AddComponent<FakeLoading>();
 			GameObject popup = new GameObject("LoadingPopup");
 			popup.transform.SetParent(fakeLoading.transform);
+			new GameObject("Background").transform.SetParent(popup.transform);
+			new GameObject("Spinner").transform.SetParent(popup.transform);
 			popup.SetActive(false);
 			new GameObject("ZenvirixCMS").AddComponent<ZenvirixCMS>();
 			new GameObject("ZenvirixAndroidInApps").AddComponent<ZenvirixAndroidInApps>();
@@ -44,6 +46,19 @@ public static class Program
 			}
 			Console.WriteLine();
 		}
+		SoundManager.Instance.SoundOnOff();
+		SoundManager.Instance.MusicOnOff();
+		Console.WriteLine("Sound and music switched off, saved: SoundOn=" + PlayerPrefs.GetInt("SoundOn") + ", MusicOn=" + PlayerPrefs.GetInt("MusicOn"));
+		SoundManager.Instance.SoundOnOff();
+		SoundManager.Instance.MusicOnOff();
+		Console.WriteLine("And on again: SoundOn=" + PlayerPrefs.GetInt("SoundOn") + ", MusicOn=" + PlayerPrefs.GetInt("MusicOn"));
+		GameObject fakeLoading = GameObject.Find("FakeLoading");
+		fakeLoading.SendMessage("SetShowFakeLoading");	// as the native side does once its loading screen is up
+		EngineHost.ApplicationPause(true);
+		Console.WriteLine("App paused: loading popup shown " + fakeLoading.transform.GetChild(0).gameObject.activeSelf);
+		EngineHost.ApplicationPause(false);
+		EngineHost.Run(8.1f);
+		Console.WriteLine("Resumed, 8 s later: loading popup shown " + fakeLoading.transform.GetChild(0).gameObject.activeSelf);
 		Console.WriteLine("Tip: " + GlobalVariables.globalVariables.GetComponent<TipsManager>().GetTip());
 	}
 }

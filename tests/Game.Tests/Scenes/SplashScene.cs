@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 // The Splash scene as Unity holds it: the persistent managers, each on its own object.
 public static class SplashScene
@@ -20,6 +21,7 @@ public static class SplashScene
 			{
 				globalVariables.listOfGameplayIcons[i] = new GameObject("GameplayIcon" + i);
 				globalVariables.listOfGameplayIcons[i].transform.SetParent(global.transform);
+				Child(globalVariables.listOfGameplayIcons[i], "Icon").AddComponent<Animator>();	// the animated picture
 			}
 			global.AddComponent<TipsManager>();
 
@@ -36,7 +38,11 @@ public static class SplashScene
 			popup.SetActive(false);
 
 			new GameObject("ZenvirixCMS").AddComponent<ZenvirixCMS>();
-			new GameObject("ZenvirixAndroidInApps").AddComponent<ZenvirixAndroidInApps>();
+			ZenvirixAndroidInApps store = new GameObject("ZenvirixAndroidInApps").AddComponent<ZenvirixAndroidInApps>();
+			store.dialogPopup = Child(store.gameObject, "DialogPopup");	// the store's own dialog, kept across scenes
+			store.dialogTitle = Child(store.dialogPopup, "Title").AddComponent<Text>();
+			store.dialogMessage = Child(store.dialogPopup, "Message").AddComponent<Text>();
+			store.dialogPopup.SetActive(false);
 			new GameObject("CrossPromotion").AddComponent<CrossPromotion>();
 			AssetBundleManager bundles = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
 			bundles.assetsPathXML = contentServer + "AssetbundlesPath.xml";

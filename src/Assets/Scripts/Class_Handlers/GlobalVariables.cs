@@ -636,9 +636,9 @@ public class GlobalVariables : MonoBehaviour
 						}
 						else
 						{
-							levelsFilled += "0,-1";
+							levelsFilled += i == 0 ? "0,0" : "0,-1";
 							levelPoints[worldIndex].Add(0);
-							levelStars[worldIndex].Add(-1);
+							levelStars[worldIndex].Add(i == 0 ? 0 : -1);
 						}
 					}
 					else
@@ -982,7 +982,7 @@ public class GlobalVariables : MonoBehaviour
 	//iz native-a
 	public void SetVersionCode(string code)
 	{
-		if (code.Length > 4)
+		if (code.Length > 7)
 		{
 			gameVersionCode = int.Parse(code.Substring(6, 2));
 		}

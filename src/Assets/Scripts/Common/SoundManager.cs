@@ -85,8 +85,8 @@ public class SoundManager : MonoBehaviour {
 			soundOn = 0;
 		else
 		{
-			Instance.Play_ButtonClick();
 			soundOn = 1;
+			Instance.Play_ButtonClick();
 		}
 		PlayerPrefs.SetInt("SoundOn",soundOn);
 		PlayerPrefs.Save();
