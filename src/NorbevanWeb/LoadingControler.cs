@@ -10,10 +10,10 @@ public class LoadingControler : MonoBehaviour
     {
         if (gameplayIconHolder.childCount > 0)
         {
-            Destroy(gameplayIconHolder.transform.GetChild(0).gameObject);
+            DestroyImmediate(gameplayIconHolder.transform.GetChild(0).gameObject);
         }
 
-        GameObject gameplyaObject = new GameObject();
+        GameObject gameplyaObject = null;
 
         switch (GlobalVariables.gameMode)
         {

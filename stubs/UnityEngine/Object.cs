@@ -82,7 +82,9 @@ namespace UnityEngine
 					if (!c.destroyed && type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			Object[] typed = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];	// Unity hands back an array of the type asked for
+			found.CopyTo(typed);
+			return typed;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object

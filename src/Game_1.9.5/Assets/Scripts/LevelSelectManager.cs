@@ -15,6 +15,38 @@ public class LevelSelectManager : MonoBehaviour
 		selectedWorld = GlobalVariables.selectedWorld;
 	}
 
+	void Start()
+	{
+		SetWorldCards();
+		WorldSelected(selectedWorld);
+	}
+
+	// each world card shows locked or open (a world is open once its first level is), its stars, and the player's
+	// stars against the stars it requires
+	void SetWorldCards()
+	{
+		WorldInterface[] worldCards = LevelSelectControler.Instance.worldsScrollRectHolder.GetComponentsInChildren<WorldInterface>();
+
+		for (int world = 0; world < worldCards.Length && world < GlobalVariables.levelStars.Length; world++)
+		{
+			bool locked = GlobalVariables.levelStars[world][0] == -1;
+			int stars = 0;
+
+			for (int level = 0; level < GlobalVariables.levelStars[world].Count; level++)
+			{
+				if (GlobalVariables.levelStars[world][level] > 0 && GlobalVariables.levelTypes[world][level] != GlobalVariables.storyMode)
+				{
+					stars += GlobalVariables.levelStars[world][level];
+				}
+			}
+
+			worldCards[world].lockedElementsHolder.SetActive(locked);
+			worldCards[world].unlockedElementsHolder.SetActive(!locked);
+			worldCards[world].collectedStarsNumberText.text = stars.ToString();
+			worldCards[world].collectedStarsRequiredStars.text = GlobalVariables.totalPlayerStars + "/" + GlobalVariables.worldRequirements[world];
+		}
+	}
+
 	// shows the level list of that world (child <world> of levelsScrollRectsHolder) with its locked levels and stars
 	public void WorldSelected(int world)
 	{

@@ -75,7 +75,7 @@ public class ScrollRectSnapController : MonoBehaviour {
                 {
                     GameObject g = listOfElements[nativeAdIndex];
                     listOfElements.RemoveAt(nativeAdIndex);
-                    Destroy(g);
+                    DestroyImmediate(g);
                 }
             }
 
@@ -280,6 +280,7 @@ public class ScrollRectSnapController : MonoBehaviour {
                     }
                     nativeAdIndex = randomInt;
                     nativeAdPositionSet = true;
+                    SetScrollRect();
                 }
             }
 
@@ -495,7 +496,7 @@ public class ScrollRectSnapController : MonoBehaviour {
                             {
                                 nativeAd.transform.GetChild(0).GetComponent<FacebookNativeAd>().EnableAllClicks();
                             }
-                            else
+                            else if (hasNativeAd)
                             {
                                 nativeAd.transform.GetChild(0).GetComponent<FacebookNativeAd>().DisableAllClicks();
                             }
