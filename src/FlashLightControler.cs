@@ -91,6 +91,7 @@ public class FlashLightControler : MonoBehaviour
 
     IEnumerator GoToHintObjectCoroutine()
     {
+        float draggingSpeedBefore = draggingSpeed;
         draggingSpeed = 5;
         while (Vector2.Distance(transform.position, hintObjectPosition) > 0.2f)
         {
@@ -101,7 +102,7 @@ public class FlashLightControler : MonoBehaviour
             yield return new WaitForSeconds(Time.deltaTime);
         }
 
-        draggingSpeed = 1;
+        draggingSpeed = draggingSpeedBefore;
         transform.position = hintObjectPosition;
     }
 

@@ -79,8 +79,6 @@ public partial class GameplayManager : MonoBehaviour
     IEnumerator ReturnCameraToOriginalSizeAndDestroyStoryCanvas()
     {
         yield return StartCoroutine(GameObject.Find("StoryCanvas").GetComponent<StoryCanvasManager>().Destroy()); // wait for the animation to complete
-
-        EnableElementsAcordingToGameplay();
     }
 
     public void EnableElementsAcordingToGameplay()
@@ -211,9 +209,6 @@ public partial class GameplayManager : MonoBehaviour
         // Anagram mode
         else if (gameMode == 4)
         {
-            if (flashLightHolder != null)
-                flashLightHolder.SetActive(true);
-
             if (LevelControler.Instance.timerHolder != null)
                 LevelControler.Instance.timerHolder.SetActive(true);
 
@@ -240,6 +235,9 @@ public partial class GameplayManager : MonoBehaviour
         // Flashlight mode
         else if(gameMode == 5)
         {
+            if (flashLightHolder != null)
+                flashLightHolder.SetActive(true);
+
             if (LevelControler.Instance.timerHolder != null)
                 LevelControler.Instance.timerHolder.SetActive(true);
 

@@ -119,7 +119,7 @@ public partial class GameplayManager : MonoBehaviour
 			if(GlobalVariables.storyLevelXmls[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == string.Empty || GlobalVariables.completedStoryXMLs.Contains(GlobalVariables.storyLevelXmls[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel])){
 				Destroy(LevelControler.Instance.storyCanvas);
 			}
-			Destroy(LevelControler.Instance.timerHolder);
+			DestroyImmediate(LevelControler.Instance.timerHolder);
 			break;
 		case 2:
 			if(!GlobalVariables.tutorialCompletedPictures){

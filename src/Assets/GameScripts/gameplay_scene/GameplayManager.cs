@@ -171,8 +171,8 @@ public partial class GameplayManager : MonoBehaviour
         LevelControler.Instance.coins600PriceText.text = ZenvirixAndroidInApps.coins600Price;
         LevelControler.Instance.coins1500PriceText.text = ZenvirixAndroidInApps.coins1500Price;
         LevelControler.Instance.coins2500PriceText.text = ZenvirixAndroidInApps.coins2500Price;
-        LevelControler.Instance.coins1500RAPriceText.text = ZenvirixAndroidInApps.coins1500Price;
-        LevelControler.Instance.coins2500RAPriceText.text = ZenvirixAndroidInApps.coins2500Price;
+        LevelControler.Instance.coins1500RAPriceText.text = ZenvirixAndroidInApps.coins1500RAPrice;
+        LevelControler.Instance.coins2500RAPriceText.text = ZenvirixAndroidInApps.coins2500RAPrice;
         LevelControler.Instance.removeAdsPriceText.text = ZenvirixAndroidInApps.removeAdsPrice;
 
         LevelControler.Instance.coins600AmountText.text = GlobalVariables.coinsInappValues[0].ToString();
@@ -266,5 +266,6 @@ public partial class GameplayManager : MonoBehaviour
         LevelControler.Instance.coinsCollectedAnimator.speed = 0;
         gameStarted = true;
         GlobalVariables.returnedFromGameplay = true;
+        StartGame();
     }
 }

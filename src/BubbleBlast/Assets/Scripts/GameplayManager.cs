@@ -15,9 +15,9 @@ public partial class GameplayManager : MonoBehaviour
                 hintFillStartTime = Time.time;
             }
 
-            while (hintTimeLeftWhenPaused + hintFillStartTime > Time.time && !gamePaused)
+            while (6 + hintFillStartTime > Time.time && !gamePaused)
             {
-                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (hintTimeLeftWhenPaused + hintFillStartTime - Time.time) / 6;
+                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (6 + hintFillStartTime - Time.time) / 6;
                 yield return new WaitForSeconds(Time.deltaTime);
             };
 
@@ -43,9 +43,9 @@ public partial class GameplayManager : MonoBehaviour
                 hintFillStartTime = Time.time;
             }
 
-            while (hintTimeLeftWhenPaused + hintFillStartTime > Time.time && !gamePaused)
+            while (10 + hintFillStartTime > Time.time && !gamePaused)
             {
-                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (hintTimeLeftWhenPaused + hintFillStartTime - Time.time) / 10;
+                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (10 + hintFillStartTime - Time.time) / 10;
                 yield return new WaitForSeconds(Time.deltaTime);
             };
 
@@ -71,9 +71,9 @@ public partial class GameplayManager : MonoBehaviour
                 hintFillStartTime = Time.time;
             }
 
-            while (hintTimeLeftWhenPaused + hintFillStartTime > Time.time && !gamePaused)
+            while (15 + hintFillStartTime > Time.time && !gamePaused)
             {
-                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (hintTimeLeftWhenPaused + hintFillStartTime - Time.time) / 15;
+                LevelControler.Instance.hintProgressImage.fillAmount = 1 - (15 + hintFillStartTime - Time.time) / 15;
                 yield return new WaitForSeconds(Time.deltaTime);
             };
 
@@ -125,15 +125,15 @@ public partial class GameplayManager : MonoBehaviour
     {
         bonusTimerStartTime = Time.time;
 
-        while (bonusTimeLeftWhenPaused + bonusTimerStartTime > Time.time && !gamePaused)
+        while (bonusTime + bonusTimerStartTime > Time.time && !gamePaused)
         {
             if (LevelControler.Instance.interfaceCamera.aspect < 1.98f)
             {
-                LevelControler.Instance.bonusPointsTimeBar.GetComponent<LayoutElement>().minWidth = (bonusTimeLeftWhenPaused + bonusTimerStartTime - Time.time) / bonusTime * 1450;
+                LevelControler.Instance.bonusPointsTimeBar.GetComponent<LayoutElement>().minWidth = (bonusTime + bonusTimerStartTime - Time.time) / bonusTime * 1450;
             }
             else
             {
-                LevelControler.Instance.bonusPointsTimeBar.GetComponent<LayoutElement>().minWidth = (bonusTimeLeftWhenPaused + bonusTimerStartTime - Time.time) / bonusTime * 1750;
+                LevelControler.Instance.bonusPointsTimeBar.GetComponent<LayoutElement>().minWidth = (bonusTime + bonusTimerStartTime - Time.time) / bonusTime * 1750;
             }
             yield return new WaitForSeconds(Time.deltaTime);
         }
@@ -267,7 +267,7 @@ public partial class GameplayManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
         sceneHolderObject.SetActive(true);
-        GameObject.Find("ScenePrefab/Canvas/GameplayPanel").SetActive(true);
+        menuManager.transform.Find("GameplayPanel").gameObject.SetActive(true);
     }
 
     IEnumerator SceneHolderDisable()

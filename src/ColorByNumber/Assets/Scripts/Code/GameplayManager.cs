@@ -60,7 +60,7 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitRightDown", 0, 0f);
 				}else if((-4f>=position.x&&position.y>=0f)||(0>=position.x&&position.y>=(9f/2.16f))){
 					LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftUp", 0, 0f);
-				}else if((-4f<=position.x&&position.y<=0f)||(0>=position.x&&position.y<=-(9f/2.16f))){
+				}else if((-4f>=position.x&&position.y<=0f)||(0>=position.x&&position.y<=-(9f/2.16f))){
 					LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftDown", 0, 0f);
 				}else{
 					LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHit", 0, 0f);
@@ -73,7 +73,7 @@ public partial class GameplayManager : MonoBehaviour {
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitRightDown", 0, 0f);
 					}else if((Input.mousePosition.x<Screen.width*0.3f&&Input.mousePosition.y>Screen.height/2)||(Input.mousePosition.x<Screen.width/2&&Input.mousePosition.y>Screen.height*0.7f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftUp", 0, 0f);
-					}else if((Input.mousePosition.x<Screen.width*0.7f&&Input.mousePosition.y<Screen.height/2)||(Input.mousePosition.x<Screen.width/2&&Input.mousePosition.y<Screen.height*0.3f)){
+					}else if((Input.mousePosition.x<Screen.width*0.3f&&Input.mousePosition.y<Screen.height/2)||(Input.mousePosition.x<Screen.width/2&&Input.mousePosition.y<Screen.height*0.3f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftDown", 0, 0f);
 					}else{
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHit", 0, 0f);
@@ -268,7 +268,7 @@ public partial class GameplayManager : MonoBehaviour {
 		}else if(hintValue ==2){
 			timeToFill=15f;
 		}
-		hintFillStartTime =hintFillStartTime+Time.time-hintTimeLeftWhenPaused;
+		hintFillStartTime =Time.time-timeToFill+hintTimeLeftWhenPaused;
 		while (hintFillStartTime+timeToFill>Time.time) {
 			LevelControler.Instance.hintHolder.transform.GetChild (1).GetComponent<Image> ().fillAmount = (Time.time - hintFillStartTime) / timeToFill;
 			yield return null;
@@ -279,7 +279,7 @@ public partial class GameplayManager : MonoBehaviour {
 
 	IEnumerator BonusProgresBarCoroutineAfterPause(){
 		LevelControler.Instance.bonusProgressHolder.SetActive (true);
-		bonusTimerStartTime = bonusTimerStartTime + Time.time - bonusTimeLeftWhenPaused;
+		bonusTimerStartTime = Time.time - bonusTime + bonusTimeLeftWhenPaused;
 		while (bonusTimerStartTime + bonusTime > Time.time) {
 			if(scoreTemp!=score){
 				CalculateCurrentMultiplier();
