@@ -52,7 +52,7 @@ public partial class GameplayManager : MonoBehaviour {
 		}else if(GlobalVariables.locationIndex >= AssetBundleManager.minNumberForAssetBundles){
 			AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
 		}else {
-			StartCoroutine("ReplayLevelCoroutine");
+			StartCoroutine("PlayLoadingDepart");
 		}
 	}
 	
@@ -80,8 +80,8 @@ public partial class GameplayManager : MonoBehaviour {
 			SoundManager.soundOn = 0;
 			LevelControler.Instance.toggleSoundAnimator.Play("ToggleSwitchOFF",0,0);
 		}else{
-			SoundManager.Instance.Play_ButtonClick();
 			SoundManager.soundOn = 1;
+			SoundManager.Instance.Play_ButtonClick();
 			LevelControler.Instance.toggleSoundAnimator.Play("ToggleSwitchON",0,0);
 		}
 
@@ -361,7 +361,7 @@ public partial class GameplayManager : MonoBehaviour {
 			if(auxPoints > 1000000){
 				text += ((int)auxPoints/1000000).ToString()+" ";
 				text += ((int)(auxPoints%1000000)/1000).ToString() + " 000";
-			}else if(auxPoints > 1000){
+			}else if(auxPoints >= 1000){
 				text += ((int)auxPoints/1000).ToString() + " 000";
 			}else if(points < 1000){
 				text += (auxPoints).ToString();
@@ -381,7 +381,7 @@ public partial class GameplayManager : MonoBehaviour {
 		if(GlobalVariables.locationIndex >= AssetBundleManager.minNumberForAssetBundles){
 			AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
 		}else {
-			StartCoroutine("ReplayLevelCoroutine");
+			StartCoroutine("PlayLoadingDepart");
 		}
 	}
 	
@@ -395,7 +395,7 @@ public partial class GameplayManager : MonoBehaviour {
 		if(GlobalVariables.locationIndex >= AssetBundleManager.minNumberForAssetBundles){
 			AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
 		}else {
-			StartCoroutine("ReplayLevelCoroutine");
+			StartCoroutine("PlayLoadingDepart");
 		}
 	}
 	

@@ -394,6 +394,7 @@ public partial class GameplayManager : MonoBehaviour
         LevelControler.Instance.gameOverPanelAnimator.Play("GameOverPanelEnter", 0, 0);
         LevelControler.Instance.gameOverPanel.GetComponent<MoveAnimation>().enabled = true;
         LevelControler.Instance.gameOverPanel.GetComponent<MoveAnimation>().StartMoving();
+        StartCoroutine("OnLevelFinished");
     }
 
     public void FillStarClicked()

@@ -12,7 +12,7 @@ public partial class GameplayManager : MonoBehaviour {
 		int starsCollectedForThisLevel = GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel];
 		SoundManager.Instance.buttonArriveLevelFinish.pitch = 1;
 
-		GlobalVariables.coins += starFillPrice;
+		GlobalVariables.coins -= starFillPrice;
 		PlayerPrefs.SetInt ("Coins", GlobalVariables.coins);
 		PlayerPrefs.Save ();
 		GameObject coins = LevelControler.Instance.minusCoinsHolder.gameObject;
@@ -347,7 +347,7 @@ public partial class GameplayManager : MonoBehaviour {
 			if (LevelControler.Instance.fillStarButton.gameObject.activeInHierarchy) {
 				LevelControler.Instance.fillStarButton.enabled = false;
 			}
-			StartCoroutine (ReplayLevelCoroutine ());
+			StartCoroutine (PlayLoadingDepart ());
 			SoundManager.Instance.Play_ButtonClick ();
 			SoundManager.Instance.Stop_GameplayMusic ();
 			SoundManager.Instance.buttonArriveLevelFinish.pitch = 1;

@@ -295,7 +295,7 @@ public partial class GameplayManager : MonoBehaviour {
         {
             hiddenObjectsHolder.SetActive(false);
             menuManager.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
-            if (gameMode == 6)
+            if (gameMode == 7)
             {
                 Camera.main.rect = new Rect(new Vector2(0f, 0f), new Vector2(1f, 1f));
             }
