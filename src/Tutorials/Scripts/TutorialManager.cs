@@ -810,7 +810,7 @@ public class TutorialManager : MonoBehaviour {
 					hitGraphicsPool [i].transform.GetChild (0).GetComponent<Animator> ().Play ("ObjectCorrectHitRightDown", 0, 0f);
 				} else if (-4f >= position.x && position.y >= 0f || 0f >= position.x && position.y >= 4.17f) {
 					hitGraphicsPool [i].transform.GetChild (0).GetComponent<Animator> ().Play ("ObjectCorrectHitLeftUp", 0, 0f);
-				} else if (-4f <= position.x && position.y <= 0f || 0f >= position.x && position.y <= -4.17f) {
+				} else if (-4f >= position.x && position.y <= 0f || 0f >= position.x && position.y <= -4.17f) {
 					hitGraphicsPool [i].transform.GetChild (0).GetComponent<Animator> ().Play ("ObjectCorrectHitLeftDown", 0, 0f);
 				} else {
 					hitGraphicsPool [i].transform.GetChild (0).GetComponent<Animator> ().Play ("ObjectCorrectHit", 0, 0f);
@@ -1076,7 +1076,7 @@ public class TutorialManager : MonoBehaviour {
 		}
 		Destroy (this.gameObject, 1f);
 		if (isZoomedIn) {
-			Camera.main.GetComponent<CameraZoom> ().StartZoomingOut (null);
+			Camera.main.GetComponent<CameraZoom> ().StartZoomingOut (delegate {});
 		}
 	}
 
@@ -1143,7 +1143,7 @@ public class TutorialManager : MonoBehaviour {
 					}
 					if (gameMode == 5) {
 						foreach (ObjectProperties op in GameplayManager.gameplayManager.currentHiddenObjects) {
-							if (op != flashlightTutorialObject) {
+							if (op.gameObject != flashlightTutorialObject) {
 								op.transform.Find ("AnimationHolder/ObjectSprite").GetComponent<Collider2D> ().enabled = true;
 							}
 						}

@@ -849,7 +849,7 @@ public class StoryManager : MonoBehaviour
                     string toShowText = string.Empty;
                     bool ignoreText = false;
 
-                    text.Replace("&lt;", "<").Replace("&gt;", ">");
+                    text = text.Replace("&lt;", "<").Replace("&gt;", ">");
 
                     for (int i = 0; i < text.Length; i++) //Handling special characters
                     {
@@ -926,7 +926,7 @@ public class StoryManager : MonoBehaviour
                     toShowText = string.Empty;
                     ignoreText = false;
 
-                    text.Replace("&lt;", "<").Replace("&gt;", ">");
+                    text = text.Replace("&lt;", "<").Replace("&gt;", ">");
 
                     for (int i = 0; i < text.Length; i++) //Handling special characters
                     {
@@ -1153,7 +1153,7 @@ public class StoryManager : MonoBehaviour
             string toShowText = string.Empty;
             bool ignoreText = false;
 
-            text.Replace("&lt;", "<").Replace("&gt;", ">"); ;
+            text = text.Replace("&lt;", "<").Replace("&gt;", ">"); ;
 
             for (int i = 0; i < text.Length; i++) //Handling special characters
             {
@@ -1364,7 +1364,7 @@ public class StoryManager : MonoBehaviour
             string toShowText = string.Empty;
             bool ignoreText = false;
 
-            text.Replace("&lt;", "<").Replace("&gt;", ">"); ;
+            text = text.Replace("&lt;", "<").Replace("&gt;", ">"); ;
 
             for (int i = 0; i < text.Length; i++) //Handling special characters
             {
