@@ -80,7 +80,7 @@ public class MemoryGameManager : MonoBehaviour
 
     public void UnpauseGame()
     {
-        gamePaused = GameplayManager.gameStarted;
+        gamePaused = false;
     }
 
     private void RandomizeIndices()
