@@ -32,6 +32,8 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 	public static int coins1500Value = 1500;
 	public static string coins2500Price = "5.99$";
 	public static int coins2500Value = 2500;
+	public static string coins1500RAPrice = "3.99$";
+	public static string coins2500RAPrice = "5.99$";
 
 	public static string removeAdsPrice = "1.99$";
 
@@ -175,7 +177,6 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 				StartCoroutine(ShowAddCoinsAnimationCoroutine(coins2500Value));
 				GlobalVariables.globalVariables.InappBoughtFlurryEvent(boughtID);
 				SoundManager.Instance.Play_AddCoins();
-				GlobalVariables.globalVariables.InappBoughtFlurryEvent(boughtID);
 				if(!GlobalVariables.anyInappBought)
 				{
 					GlobalVariables.anyInappBought = true;
@@ -219,7 +220,6 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 						LevelControler.Instance.coinsPack3Holder.SetActive(true);
 					}
 				}
-				GlobalVariables.globalVariables.InappBoughtFlurryEvent(boughtID);
 				if(!GlobalVariables.anyInappBought)
 				{
 					GlobalVariables.anyInappBought = true;
@@ -329,7 +329,7 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 				coins1500Price = price;
 				break;
 			case "coins1500ads":
-				coins1500Price = price;
+				coins1500RAPrice = price;
 				if(isAvailable == "true")
 				{
 					PlayerPrefs.SetInt("RemoveAds", 17);
@@ -349,7 +349,7 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 				break;
 				
 			case "coins2500ads":
-				coins2500Price = price;
+				coins2500RAPrice = price;
 				if(isAvailable == "true")
 				{
 					PlayerPrefs.SetInt("RemoveAds", 17);

@@ -205,7 +205,7 @@ public class ZenvirixCMS : MonoBehaviour {
                         else
                         {
                             GameplayManager.gameplayManager.menuManager.ClosePopUpMenu(LevelControler.Instance.watchVideoPanel);
-                            StartCoroutine(GameplayManager.gameplayManager.ShowPlusCoinsAnimation());
+                            GameplayManager.gameplayManager.StartCoroutine("FillHintMeter");
                             GameplayManager.gameplayManager.gamePaused = false;
                         }
 
