@@ -69,7 +69,7 @@ public class AssetBundleManager : MonoBehaviour
         {
             Caching.CleanCache();
 			
-			for (int i = minNumberForAssetBundles; i <= GlobalVariables.levelStars.Length; i++)
+			for (int i = minNumberForAssetBundles; i <= GlobalVariables.levelLocations.Max(world => world.Max()); i++)
 			{
 				if (PlayerPrefs.HasKey("Level" + i + "Downloaded"))
 				{
@@ -563,14 +563,14 @@ public class AssetBundleManager : MonoBehaviour
 		
 		if (!PlayerPrefs.HasKey("LastDownloadedAssetBundle"))
 		{
-			PlayerPrefs.SetInt("LastDownloadedAssetBundle", 3);
+			PlayerPrefs.SetInt("LastDownloadedAssetBundle", minNumberForAssetBundles - 1);
 			PlayerPrefs.Save();
 					
 			GlobalVariables.assetBundleToDownloadIndex = PlayerPrefs.GetInt("LastDownloadedAssetBundle") + 1;
 		}
 		else
 		{
-			if (AssetBundleManager.Instance.levelsAndVersions.Count > PlayerPrefs.GetInt("LastDownloadedAssetBundle") + 1)
+			if (AssetBundleManager.Instance.levelsAndVersions.ContainsKey("Level" + (PlayerPrefs.GetInt("LastDownloadedAssetBundle") + 1)))
 			{
 				GlobalVariables.assetBundleToDownloadIndex = PlayerPrefs.GetInt("LastDownloadedAssetBundle") + 1;
 			}

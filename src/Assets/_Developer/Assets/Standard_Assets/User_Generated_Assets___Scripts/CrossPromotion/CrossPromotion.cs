@@ -291,7 +291,7 @@ public class CrossPromotion : MonoBehaviour
                     cpcData.appNameTranslations.Add(child2.Attributes["id"].Value, child2.InnerText);
                 }
                 
-                if (crossPromotionData.Count < numberOfApplications + numberOfCovers)
+                if (crossPromotionData.Count < numberOfApplications)
                 {
                     crossPromotionData.Add(cpData);
                 }

@@ -43,6 +43,11 @@ public class StartCrossPromotion : MonoBehaviour
     //Updates the next game icon and the URL
     void ChangeData()
     {
+        if (appNames.Length == 0)
+        {
+            return;
+        }
+
         if (currentText.tag == "UpperCase")
         {
             currentText.text = appNames[index].ToUpper();    
