@@ -25,31 +25,6 @@ public class LevelTests : EngineTest
 		EngineHost.Frame();
 	}
 
-	// two fingers moving apart (step > 0) or together, then lifted
-	static void Pinch(float step, int frames)
-	{
-		for (int i = 0; i <= frames; i++)
-		{
-			float half = 200f + step * i;
-			Vector2 delta = new Vector2(i == 0 ? 0f : step, 0f);
-			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : TouchPhase.Moved;
-			EngineHost.SetTouches(new Touch { position = new Vector2(960f - half, 540f), deltaPosition = -delta, phase = phase }, new Touch { position = new Vector2(960f + half, 540f), deltaPosition = delta, phase = phase });
-			EngineHost.Frame();
-		}
-		EngineHost.Run(1f);
-	}
-
-	static void Drag(Vector2 from, Vector2 to)
-	{
-		EngineHost.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-		EngineHost.Frame();
-		EngineHost.SetTouches(new Touch { position = to, deltaPosition = to - from, phase = TouchPhase.Moved });
-		EngineHost.Frame();
-		EngineHost.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
-		EngineHost.Frame();
-		EngineHost.Run(0.5f);
-	}
-
 	[Fact]
 	public void AClassicLevelOffersItsObjectsByName()
 	{
@@ -299,16 +274,16 @@ public class LevelTests : EngineTest
 		GameplayManager gameplay = LevelScene.Start(0, 0);
 		Camera camera = Camera.main;
 
-		Drag(new Vector2(900f, 500f), new Vector2(1100f, 500f));
+		LevelScene.Drag(new Vector2(900f, 500f), new Vector2(1100f, 500f));
 		Assert.Equal(0f, camera.transform.position.x);
-		Pinch(-20f, 5);
+		LevelScene.Pinch(-20f, 5);
 		Assert.Equal(LevelScene.CameraSize, camera.orthographicSize);
 		Assert.False(gameplay.isZoomedIn);
-		Pinch(20f, 10);
+		LevelScene.Pinch(20f, 10);
 		Assert.Equal(2.5f, camera.orthographicSize);
 		Assert.True(gameplay.isZoomedIn);
 		Assert.False(gameplay.isZooming);
-		Drag(new Vector2(900f, 500f), new Vector2(1000f, 500f));
+		LevelScene.Drag(new Vector2(900f, 500f), new Vector2(1000f, 500f));
 		Assert.InRange(camera.transform.position.x, -0.5f, -0.3f);
 
 		LevelScene.Controler.hintButton.onClick.Invoke();

@@ -27,31 +27,6 @@ public class TutorialTests : EngineTest
 			Press("BubbleHolder/YesButtonHolder");
 	}
 
-	// two fingers moving apart (step > 0) or together, then lifted
-	static void Pinch(float step, int frames)
-	{
-		for (int i = 0; i <= frames; i++)
-		{
-			float half = 200f + step * i;
-			Vector2 delta = new Vector2(i == 0 ? 0f : step, 0f);
-			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : TouchPhase.Moved;
-			EngineHost.SetTouches(new Touch { position = new Vector2(960f - half, 540f), deltaPosition = -delta, phase = phase }, new Touch { position = new Vector2(960f + half, 540f), deltaPosition = delta, phase = phase });
-			EngineHost.Frame();
-		}
-		EngineHost.Run(1f);
-	}
-
-	static void Drag(Vector2 from, Vector2 to)
-	{
-		EngineHost.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-		EngineHost.Frame();
-		EngineHost.SetTouches(new Touch { position = to, deltaPosition = to - from, phase = TouchPhase.Moved });
-		EngineHost.Frame();
-		EngineHost.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
-		EngineHost.Frame();
-		EngineHost.Run(0.5f);
-	}
-
 	static Collider2D Collider(ObjectProperties hidden) => hidden.transform.Find("AnimationHolder/ObjectSprite").GetComponent<Collider2D>();
 
 	[Fact]
@@ -86,13 +61,13 @@ public class TutorialTests : EngineTest
 
 		Shown("Spread two fingers to zoom in.");
 		Assert.True(Playing(tutorial.transform.Find("TutorialHands/ZoomHand/zoomHandAnimationHolder"), "TutorialZoomInHand"));
-		Pinch(20f, 10);
+		LevelScene.Pinch(20f, 10);
 		Assert.Equal(2.5f, Camera.main.orthographicSize);
 		Shown("Drag one finger to look around.");
-		Drag(new Vector2(900f, 500f), new Vector2(1100f, 500f));
+		LevelScene.Drag(new Vector2(900f, 500f), new Vector2(1100f, 500f));
 		Assert.True(Camera.main.transform.position.x < -0.5f);
 		Shown("Pinch two fingers to zoom out.");
-		Pinch(-20f, 5);
+		LevelScene.Pinch(-20f, 5);
 		Assert.Equal(5f, Camera.main.orthographicSize);
 		Shown("You are ready. Good luck!");
 

@@ -103,6 +103,31 @@ public static class LevelScene
 
 	public static void Tap(ObjectProperties hidden) => Tap(ScreenPoint(hidden));
 
+	// two fingers moving apart (step > 0) or together, then lifted
+	public static void Pinch(float step, int frames)
+	{
+		for (int i = 0; i <= frames; i++)
+		{
+			float half = 200f + step * i;
+			Vector2 delta = new Vector2(i == 0 ? 0f : step, 0f);
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : TouchPhase.Moved;
+			EngineHost.SetTouches(new Touch { position = new Vector2(960f - half, 540f), deltaPosition = -delta, phase = phase }, new Touch { position = new Vector2(960f + half, 540f), deltaPosition = delta, phase = phase });
+			EngineHost.Frame();
+		}
+		EngineHost.Run(1f);
+	}
+
+	public static void Drag(Vector2 from, Vector2 to)
+	{
+		EngineHost.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+		EngineHost.Frame();
+		EngineHost.SetTouches(new Touch { position = to, deltaPosition = to - from, phase = TouchPhase.Moved });
+		EngineHost.Frame();
+		EngineHost.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+		EngineHost.Frame();
+		EngineHost.Run(0.5f);
+	}
+
 	static void Build()
 	{
 		Camera main = NewCamera("Main Camera");
