@@ -48,18 +48,13 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		protected readonly EventSystem m_EventSystem;
-
 		public BaseEventData(EventSystem eventSystem)
 		{
-			m_EventSystem = eventSystem;
 		}
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public Vector2 position { get; set; }
-
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
 		}

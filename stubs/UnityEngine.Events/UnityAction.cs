@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.Events' UnityAction delegates (Unity engine): zero, one and two arguments.
+// Stand-in for UnityEngine.Events' UnityAction delegates (Unity engine): zero and two arguments.
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }

@@ -18,7 +18,7 @@ namespace UnityEngine.UI
 	public class GridLayoutGroup : MonoBehaviour
 	{
 		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+		public enum Constraint { FixedColumnCount = 1, FixedRowCount = 2 }
 
 		int m_ConstraintCount = 2;
 

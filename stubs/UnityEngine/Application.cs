@@ -32,14 +32,11 @@ namespace UnityEngine
 	public interface ILogger
 	{
 		bool logEnabled { get; set; }
-		void Log(object message);
 	}
 
 	sealed class Logger : ILogger
 	{
 		public bool logEnabled { get; set; } = true;
-
-		public void Log(object message) => Debug.Write("Log", message);
 	}
 
 	public static class Debug
@@ -47,7 +44,6 @@ namespace UnityEngine
 		static readonly Logger instance = new Logger();
 
 		public static ILogger logger => instance;
-		public static ILogger unityLogger => instance;
 
 		internal static void Write(string kind, object message)
 		{
@@ -66,15 +62,7 @@ namespace UnityEngine
 
 	public class UnityException : Exception
 	{
-		public UnityException()
-		{
-		}
-
 		public UnityException(string message) : base(message)
-		{
-		}
-
-		public UnityException(string message, Exception innerException) : base(message, innerException)
 		{
 		}
 	}
@@ -86,17 +74,17 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-
-		public HeaderAttribute(string header) => this.header = header;
+		public HeaderAttribute(string header)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : PropertyAttribute
 	{
-		public readonly string tooltip;
-
-		public TooltipAttribute(string tooltip) => this.tooltip = tooltip;
+		public TooltipAttribute(string tooltip)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -9,15 +9,9 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset() : this("")
-		{
-		}
-
 		public TextAsset(string text) => data = Encoding.UTF8.GetBytes(text ?? "");
 
 		internal TextAsset(byte[] bytes) => data = bytes;
-
-		public byte[] bytes => data;
 
 		public string text
 		{
@@ -129,10 +123,7 @@ namespace UnityEngine
 		}
 
 		public Texture2D texture => textureValue;
-		public Rect rect => rectValue;
 		public Rect textureRect => rectValue;
-		public Vector2 pivot => pivotValue;
-		public float pixelsPerUnit => pixelsPerUnitValue;
 
 		public Bounds bounds
 		{

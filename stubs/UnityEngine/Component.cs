@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (Unity engine): the component model, enabled
 // with OnEnable/OnDisable, coroutines (StartCoroutine/StopCoroutine) and Invoke/InvokeRepeating/CancelInvoke.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -30,17 +29,9 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => owner.GetComponent<T>();
 
-		public Component GetComponent(Type type) => owner.GetComponent(type);
-
-		public T[] GetComponents<T>() => owner.GetComponents<T>();
-
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 
 		public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>(false);
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
-
-		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -85,13 +76,9 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.methodName == methodName);
 
-		public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
-
 		public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-
-		public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
 
 		public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
 	}

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		float? aspectValue;
 
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
@@ -22,8 +21,6 @@ namespace UnityEngine
 			get { return aspectValue ?? (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); }
 			set { aspectValue = value; }
 		}
-
-		public void ResetAspect() => aspectValue = null;
 
 		public static Camera main
 		{
@@ -67,9 +64,7 @@ namespace UnityEngine
 
 	public enum RenderMode
 	{
-		ScreenSpaceOverlay,
-		ScreenSpaceCamera,
-		WorldSpace
+		ScreenSpaceCamera = 1
 	}
 
 	public sealed class Canvas : Behaviour
@@ -83,15 +78,13 @@ namespace UnityEngine
 	{
 		readonly string stateName;
 
-		internal AnimatorStateInfo(string stateName, float normalizedTime, float length)
+		internal AnimatorStateInfo(string stateName, float normalizedTime)
 		{
 			this.stateName = stateName;
 			this.normalizedTime = normalizedTime;
-			this.length = length;
 		}
 
 		public float normalizedTime { get; }
-		public float length { get; }
 
 		public bool IsName(string name) => !string.IsNullOrEmpty(stateName) && (name == stateName || name == "Base Layer." + stateName);
 	}
@@ -108,8 +101,6 @@ namespace UnityEngine
 
 		public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
 
-		public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			if (float.IsNegativeInfinity(normalizedTime))
@@ -124,8 +115,7 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			float length = Length(stateName);
-			return new AnimatorStateInfo(stateName, stateSeconds / length, length);
+			return new AnimatorStateInfo(stateName, stateSeconds / Length(stateName));
 		}
 
 		public void SetBool(string name, bool value) => bools[name] = value;
@@ -153,8 +143,7 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public float time { get; set; }
-		public bool loop { get; set; }
-		public bool isPlaying => playing && clip != null && isActiveAndEnabled && (loop || time < clip.length);
+		public bool isPlaying => playing && clip != null && isActiveAndEnabled && time < clip.length;
 
 		public void Play()
 		{
@@ -173,29 +162,25 @@ namespace UnityEngine
 			if (!playing || clip == null || !enabled)
 				return;
 			time += deltaTime * Math.Abs(pitch);
-			if (time < clip.length)
-				return;
-			if (loop && clip.length > 0f)
-				time %= clip.length;
-			else
+			if (time >= clip.length)
 				Stop();
 		}
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		public void Play()
+		{
+		}
 
-		public void Play() => isPlaying = true;
-
-		public void Stop() => isPlaying = false;
+		public void Stop()
+		{
+		}
 	}
 
 	public class Renderer : Component
 	{
 		internal Bounds? boundsValue;
-
-		public bool enabled { get; set; } = true;
 
 		public Bounds bounds
 		{
@@ -209,7 +194,6 @@ namespace UnityEngine
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		internal override Bounds LocalBounds()
 		{

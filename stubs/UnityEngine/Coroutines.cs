@@ -67,7 +67,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone => done;
-		public float progress => progressValue;
 		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -173,7 +173,6 @@ namespace UnityEngine
 				if (go.transformRef.parentRef == null && !go.keepOnLoad && !go.destroyed)
 					DestroyNow(go);
 			activeScene = name;
-			Time.levelLoadTime = Time.time;
 			if (scenes.TryGetValue(name, out Action layout))
 				Build(layout);
 			SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene());

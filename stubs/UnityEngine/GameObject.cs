@@ -16,10 +16,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, typeof(Transform))
 		{
 		}
@@ -65,8 +61,6 @@ namespace UnityEngine
 		{
 			get { return !destroyed && activeInHierarchy && !transformRef.root.owner.isAsset; }
 		}
-
-		public bool CompareTag(string tag) => tagValue == tag;
 
 		public void SetActive(bool value)
 		{

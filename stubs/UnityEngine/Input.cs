@@ -7,16 +7,14 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static float timeValue, unscaledTimeValue, deltaValue, unscaledDeltaValue, realtime, levelLoadTime;
+		internal static float timeValue, deltaValue, unscaledDeltaValue, realtime;
 		internal static int frames;
 		static float scale = 1f;
 
 		public static float time => timeValue;
 		public static float deltaTime => deltaValue;
-		public static float unscaledTime => unscaledTimeValue;
 		public static float unscaledDeltaTime => unscaledDeltaValue;
 		public static float realtimeSinceStartup => realtime;
-		public static float timeSinceLevelLoad => timeValue - levelLoadTime;
 		public static int frameCount => frames;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 
@@ -32,13 +30,12 @@ namespace UnityEngine
 			unscaledDeltaValue = step;
 			deltaValue = step * scale;
 			timeValue += deltaValue;
-			unscaledTimeValue += step;
 			realtime += step;
 		}
 
 		internal static void Reset()
 		{
-			timeValue = unscaledTimeValue = deltaValue = unscaledDeltaValue = realtime = levelLoadTime = 0f;
+			timeValue = deltaValue = unscaledDeltaValue = realtime = 0f;
 			frames = 0;
 			scale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -50,8 +47,7 @@ namespace UnityEngine
 		Began,
 		Moved,
 		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch
@@ -63,18 +59,14 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Mouse0 = 323, Mouse1, Mouse2
+		Escape = 27, C = 99, P = 112, UpArrow = 273, DownArrow = 274
 	}
 
 	public static class Input
 	{
 		static Touch[] touches = new Touch[0];
 		static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		internal static Vector3 mousePositionValue;
 
 		public static Vector3 mousePosition => mousePositionValue;
@@ -85,7 +77,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => buttonsUp.Contains(button);
 		public static bool GetKey(KeyCode key) => keysHeld.Contains(key) || keysDown.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
 		public static Touch GetTouch(int index)
 		{
@@ -119,10 +110,7 @@ namespace UnityEngine
 				keysDown.Add(key);
 			}
 			else
-			{
 				keysHeld.Remove(key);
-				keysUp.Add(key);
-			}
 		}
 
 		internal static void EndFrame()
@@ -131,7 +119,6 @@ namespace UnityEngine
 			buttonsDown.Clear();
 			buttonsUp.Clear();
 			keysDown.Clear();
-			keysUp.Clear();
 		}
 
 		internal static void Reset()

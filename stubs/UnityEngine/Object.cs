@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object (Unity engine): name, instance id, Unity's null semantics for destroyed objects,
+// Stand-in for UnityEngine.Object (Unity engine): name, Unity's null semantics for destroyed objects,
 // Destroy/DestroyImmediate/DontDestroyOnLoad, FindObject(s)OfType over active scene objects and Instantiate.
 using System;
 using System.Collections.Generic;
@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		internal int instanceId = ++nextId;
 		internal bool destroyed;
 		string objectName = "";
 
@@ -21,8 +19,6 @@ namespace UnityEngine
 		internal virtual string GetName() => objectName;
 
 		internal virtual void SetName(string value) => objectName = value ?? "";
-
-		public int GetInstanceID() => instanceId;
 
 		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
@@ -94,12 +90,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
 
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent);
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, position, rotation);
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, position, rotation);
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Cloner.Instantiate(original, null);
@@ -115,16 +105,6 @@ namespace UnityEngine
 			return (T)Cloner.Instantiate(original, null, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, parent, position, rotation);
-		}
-
-		internal Object ShallowCopy()
-		{
-			Object copy = (Object)MemberwiseClone();
-			copy.instanceId = ++nextId;
-			return copy;
-		}
+		internal Object ShallowCopy() => (Object)MemberwiseClone();
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal Bounds? boundsValue;
 
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
 
 		public Bounds bounds
 		{
@@ -20,7 +19,7 @@ namespace UnityEngine
 			set { boundsValue = value; }
 		}
 
-		internal virtual Bounds WorldBounds() => new Bounds(transform.TransformPoint(offset), Vector3.zero);
+		internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
 	}
 
 	public sealed class BoxCollider2D : Collider2D
@@ -31,18 +30,15 @@ namespace UnityEngine
 		{
 			Vector3 scale = transform.lossyScale;
 			Vector3 scaled = new Vector3(size.x * Math.Abs(scale.x), size.y * Math.Abs(scale.y), 0f);
-			return new Bounds(transform.TransformPoint(offset), scaled);
+			return new Bounds(transform.position, scaled);
 		}
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
 		public Transform transform => collider != null ? collider.transform : null;
-
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -62,7 +58,7 @@ namespace UnityEngine
 				float enter = 0f, exit = distance;
 				if (!Slab(origin.x, dir.x, b.min.x, b.max.x, ref enter, ref exit) || !Slab(origin.y, dir.y, b.min.y, b.max.y, ref enter, ref exit))
 					continue;
-				hits.Add(new RaycastHit2D { collider = c, distance = enter, point = origin + dir * enter });
+				hits.Add(new RaycastHit2D { collider = c, distance = enter });
 			}
 			return hits.OrderBy(hit => hit.distance).ThenBy(hit => hit.transform.position.z).ToArray();
 		}

@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; }
 		public static int GetInt(string key) => GetInt(key, 0);
@@ -65,11 +64,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
 		public static Object Load(string path) => Load(path, typeof(Object));
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{

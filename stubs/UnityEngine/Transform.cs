@@ -50,12 +50,6 @@ namespace UnityEngine
 			set { localScaleValue = value; }
 		}
 
-		public Quaternion localRotation
-		{
-			get { return localRotationValue; }
-			set { localRotationValue = value; }
-		}
-
 		public Quaternion rotation
 		{
 			get { return localRotationValue; }
@@ -176,9 +170,6 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get; set; }
 		public Vector2 offsetMin { get; set; }
 		public Vector2 offsetMax { get; set; }
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchoredPosition
 		{
@@ -192,11 +183,6 @@ namespace UnityEngine
 			set { localPosition = value; }
 		}
 
-		public Rect rect
-		{
-			get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
-		}
-
 		internal override void CopyLocal(Transform source)
 		{
 			base.CopyLocal(source);
@@ -205,9 +191,6 @@ namespace UnityEngine
 				sizeDelta = r.sizeDelta;
 				offsetMin = r.offsetMin;
 				offsetMax = r.offsetMax;
-				anchorMin = r.anchorMin;
-				anchorMax = r.anchorMax;
-				pivot = r.pivot;
 			}
 		}
 	}

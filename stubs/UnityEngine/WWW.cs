@@ -154,11 +154,6 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return (T)LoadAsset(name, typeof(T));
-		}
-
 		public Object LoadAsset(string name, Type type)
 		{
 			if (unloaded || !EngineHost.bundleAssets.TryGetValue(EngineHost.BundleKey(this.name, name), out Object asset))

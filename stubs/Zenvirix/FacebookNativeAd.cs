@@ -1,19 +1,12 @@
 // Stand-in for the maker's FacebookNativeAd card (Zenvirix wrapper around Facebook Audience Network native ads, not in
-// the sources): a native ad card that never gets an ad loaded, so nothing is ever shown; it keeps what it was asked
-// in fields a test can read.
+// the sources): a native ad card that never gets an ad loaded, so nothing is ever shown; it keeps the load requests
+// and whether clicks are enabled in fields a test can read.
 using UnityEngine;
 
 public class FacebookNativeAd : MonoBehaviour
 {
 	public int loadRequests;
-	public int showRequests;
-	public bool hidden;
 	public bool clicksEnabled;
-
-	public bool adLoaded
-	{
-		get { return false; }
-	}
 
 	public void LoadAd()
 	{
@@ -22,12 +15,10 @@ public class FacebookNativeAd : MonoBehaviour
 
 	public void ShowNativeAd()
 	{
-		showRequests++;
 	}
 
 	public void HideBothAds()
 	{
-		hidden = true;
 	}
 
 	public void EnableAllClicks()

@@ -60,11 +60,6 @@ public class LevelSelectManager : MonoBehaviour
 			levelLists.GetChild(i).gameObject.SetActive(i == world);
 		}
 
-		if (world >= levelLists.childCount)
-		{
-			return;
-		}
-
 		LevelInterface[] levelCards = levelLists.GetChild(world).gameObject.GetComponentsInChildren<LevelInterface>();
 
 		for (int level = 0; level < levelCards.Length && level < GlobalVariables.levelStars[world].Count; level++)
@@ -105,14 +100,7 @@ public class LevelSelectManager : MonoBehaviour
 		SoundManager.Instance.Play_LevelSelected();
 
 		// downloads the level's bundle first when its location needs one, then comes back to LoadLevelAfterDelay
-		if (AssetBundleManager.Instance != null)
-		{
-			AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
-		}
-		else
-		{
-			StartCoroutine(LoadLevelAfterDelay(2.0f));
-		}
+		AssetBundleManager.Instance.AssetBundleDownloadSceneCheck();
 	}
 
 	public IEnumerator LoadLevelAfterDelay(float delay)
