@@ -10,6 +10,7 @@ public abstract class EngineTest : IDisposable
 	protected EngineTest()
 	{
 		EngineHost.Reset();
+		UnityEngine.Random.InitState(0);	// the same draws every run
 		SoundManager.soundOn = SoundManager.musicOn = 1;
 		FakeLoading.showFakeLoading = false;
 		AndroidActivity.AmazonStore = false;
