@@ -7,7 +7,6 @@ public static class Program
 	public static void Main()
 	{
 		const string contentServer = "http://127.0.0.1:9/";	// the maker's content server can't be had: point it here (offline)
-		CrossPromotion.testURL = contentServer;
 		CrossPromotion.assetsPathXML = contentServer + "CrossPromotionPath.xml";
 		EngineHost.Build(() =>
 		{

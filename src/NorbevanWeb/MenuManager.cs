@@ -105,7 +105,7 @@ public class MenuManager : MonoBehaviour
 
 		if (menu != null && menu.gameObject.activeInHierarchy && !menu.IsOpen)
 		{
-			menu.gameObject.SetActive(false);
+			menu.ResetObject();
 		}
 	}
 }

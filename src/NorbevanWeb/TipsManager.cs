@@ -8,12 +8,6 @@ public class TipsManager : MonoBehaviour
 	public string GetTip()
 	{
 		List<string> tips = LanguageManager.Instance.tips;
-
-		if (tips.Count == 0)
-		{
-			return string.Empty;
-		}
-
 		return tips[Random.Range(0, tips.Count)];
 	}
 }

@@ -10,9 +10,9 @@ namespace UnityEngine
 {
 	public class AndroidActivity : AndroidJavaObject
 	{
-		public const string StoreObject = "ZenvirixAndroidInApps";
-		public const string CmsObject = "ZenvirixCMS";
-		public const string GlobalVariablesObject = "GlobalVariables";
+		internal const string StoreObject = "ZenvirixAndroidInApps";
+		internal const string CmsObject = "ZenvirixCMS";
+		internal const string GlobalVariablesObject = "GlobalVariables";
 
 		public static readonly List<string> Calls = new List<string>();
 		public static bool NetworkAvailable = true;

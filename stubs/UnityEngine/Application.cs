@@ -51,8 +51,6 @@ namespace UnityEngine
 				return;
 			string line = kind + ": " + (message ?? "Null");
 			EngineHost.Logs.Add(line);
-			if (EngineHost.LogToConsole)
-				Console.WriteLine(line);
 		}
 
 		public static void Log(object message) { Write("Log", message); }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", Environment.ProcessId.ToString());
 		public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
 		public static string ApplicationIdentifier = "com.zenvirix.hiddenobjects";
-		public static bool LogToConsole;
 		public static List<string> Logs = new List<string>();
 		public static Dictionary<string, float> AnimationLengths = new Dictionary<string, float>();
 		public static Dictionary<string, string> AnimationTransitions = new Dictionary<string, string>();	// state -> the state it goes on to when it ends (the controller's exit-time transition)
@@ -30,7 +29,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static readonly Dictionary<string, Object> bundleAssets = new Dictionary<string, Object>();
-		internal static readonly Dictionary<string, List<string>> bundleScenes = new Dictionary<string, List<string>>();
 		internal static string activeScene = DefaultScenes[0];
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -63,7 +61,6 @@ namespace UnityEngine
 			objects.Clear();
 			resources.Clear();
 			bundleAssets.Clear();
-			bundleScenes.Clear();
 			scenes.Clear();
 			deferred.Clear();
 			coroutines.Clear();
@@ -103,13 +100,6 @@ namespace UnityEngine
 		public static void RegisterResource(string path, Object asset) => resources[path] = AsAsset(asset);
 
 		public static void RegisterBundleAsset(string bundleName, string assetName, Object asset) => bundleAssets[BundleKey(bundleName, assetName)] = AsAsset(asset);
-
-		public static void RegisterBundleScene(string bundleName, string scenePath)
-		{
-			if (!bundleScenes.TryGetValue(bundleName, out List<string> paths))
-				bundleScenes[bundleName] = paths = new List<string>();
-			paths.Add(scenePath);
-		}
 
 		internal static string BundleKey(string bundleName, string assetName) => (bundleName + "|" + Path.GetFileNameWithoutExtension(assetName)).ToLowerInvariant();
 

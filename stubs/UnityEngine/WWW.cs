@@ -163,7 +163,7 @@ namespace UnityEngine
 			return asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
 		}
 
-		public string[] GetAllScenePaths() => EngineHost.bundleScenes.TryGetValue(name, out List<string> paths) ? paths.ToArray() : new string[0];
+		public string[] GetAllScenePaths() => new string[0];	// the bundles served here hold assets, no scenes
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{

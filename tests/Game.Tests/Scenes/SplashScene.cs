@@ -9,7 +9,6 @@ public static class SplashScene
 	public static GlobalVariables Build(string contentServer = Offline)
 	{
 		GlobalVariables globalVariables = null;
-		CrossPromotion.testURL = contentServer;
 		CrossPromotion.assetsPathXML = contentServer + "CrossPromotionPath.xml";
 		EngineHost.Build(() =>
 		{

@@ -11,7 +11,6 @@ public class SceneHolder : MonoBehaviour
 
 	void Awake()
 	{
-		splashesAreShown = false;
 		backgroundHolder = transform.Find("BackgroundHolder").gameObject;
 	}
 }

@@ -91,11 +91,6 @@ public class LevelSelectManager : MonoBehaviour
 		GlobalVariables.gameMode = GlobalVariables.levelTypes[selectedWorld][level];
 		GlobalVariables.locationIndex = GlobalVariables.levelLocations[selectedWorld][level];
 
-		if (GlobalVariables.locationIndex == 0 && GlobalVariables.storyLocations.Count > 0)
-		{
-			GlobalVariables.locationIndex = int.Parse(GlobalVariables.storyLocations[GlobalVariables.storyLocations.Count - 1]);
-		}
-
 		LevelSelectControler.Instance.clickBlocker.SetActive(true);
 		SoundManager.Instance.Play_LevelSelected();
 

@@ -37,17 +37,13 @@ public class StartCrossPromotion : MonoBehaviour
         }
 
         //Repeat a function in "x" seconds
-        InvokeRepeating("ChangeData", 0f, refreshDataTime);
+        if (appNames.Length > 0)
+            InvokeRepeating("ChangeData", 0f, refreshDataTime);
     }
 
     //Updates the next game icon and the URL
     void ChangeData()
     {
-        if (appNames.Length == 0)
-        {
-            return;
-        }
-
         if (currentText.tag == "UpperCase")
         {
             currentText.text = appNames[index].ToUpper();    
