@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's WWW, AssetBundle and Caching (Unity engine): WWW does a real HTTP GET with HttpClient
 // on a background task; LoadFromCacheOrDownload keeps downloads by url+version in memory; an AssetBundle holds what
-// the server served under its name and gives out the assets the host registered for that bundle name.
+// the server served under its name and gives out the assets the host registered for that bundle name; once unloaded it
+// compares equal to null, as Unity's does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,7 +135,6 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<string> loaded = new HashSet<string>();
 		internal byte[] data;
-		bool unloaded;
 
 		AssetBundle()
 		{
@@ -156,7 +156,7 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			if (unloaded || !EngineHost.bundleAssets.TryGetValue(EngineHost.BundleKey(this.name, name), out Object asset))
+			if (destroyed || !EngineHost.bundleAssets.TryGetValue(EngineHost.BundleKey(this.name, name), out Object asset))
 				return null;
 			if (type.IsInstanceOfType(asset))
 				return asset;
@@ -167,9 +167,9 @@ namespace UnityEngine
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
-			if (unloaded)
+			if (destroyed)
 				return;
-			unloaded = true;
+			destroyed = true;
 			loaded.Remove(name);
 		}
 	}
