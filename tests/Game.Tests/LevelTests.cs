@@ -244,6 +244,34 @@ public class LevelTests : EngineTest
 	}
 
 	[Fact]
+	public void AfterAResumeTheBonusBarShrinksOnAndASecondPauseKeepsTheTimeLeft()
+	{
+		PlayerPrefs.SetString("Difficulties_World0", "1,0,0,0,0,0");
+		GameplayManager gameplay = LevelScene.Start(0, 0);
+		LevelControler c = LevelScene.Controler;
+		LayoutElement bar = c.bonusPointsTimeBar.GetComponent<LayoutElement>();
+		Button pause = c.pauseButton.GetComponent<Button>(), resume = c.continueButtonHolder.GetComponent<Button>();
+		LevelScene.Tap(gameplay.currentHiddenObjects[0]);
+		EngineHost.Run(1.5f);
+		pause.onClick.Invoke();
+		EngineHost.Run(3f);
+		Near(1015f, bar.minWidth, 15f);
+		resume.onClick.Invoke();
+		EngineHost.Run(2f);
+		Near(435f, bar.minWidth, 15f);
+
+		LevelScene.Tap(gameplay.currentHiddenObjects[0]);	// the second quick find opens a new window
+		Assert.Equal(30, gameplay.score);
+		EngineHost.Run(1f);
+		pause.onClick.Invoke();
+		EngineHost.Run(3f);
+		resume.onClick.Invoke();
+		EngineHost.Run(3f);
+		LevelScene.Tap(gameplay.currentHiddenObjects[0]);
+		Assert.Equal(60, gameplay.score);	// the third quick find
+	}
+
+	[Fact]
 	public void TimeAttackCountsDownToGameOverWhileOtherModesCountUp()
 	{
 		GameplayManager gameplay = LevelScene.Start(0, 1);
@@ -356,6 +384,31 @@ public class LevelTests : EngineTest
 		EngineHost.Run(0.3f);
 		Assert.Contains(gameplay.hintedGameObject.translation, Offered(c));
 		Assert.DoesNotContain(gameplay.hintedGameObject.anagram, Offered(c));
+	}
+
+	[Fact]
+	public void AJumbledWordHintedWithNothingQueuedIsClearedWhenFound()
+	{
+		PlayerPrefs.SetInt("Coins", 35);
+		GameplayManager gameplay = LevelScene.Start(0, 4);	// six words, all offered: nothing queued
+		LevelControler c = LevelScene.Controler;
+		Animator hint = c.hintHolder.transform.GetChild(0).GetComponent<Animator>();
+		Assert.Empty(gameplay.remainingHiddenObjectsList);
+
+		c.hintButton.onClick.Invoke();	// the word is solved
+		EngineHost.Run(0.3f);
+		c.hintButton.onClick.Invoke();	// then shown where it is
+		Assert.True(Playing(hint, "HintActive"));
+		LevelScene.Tap(gameplay.hintedGameObject);
+		Assert.Equal(-1, gameplay.hintedObjectIndex);
+		Assert.True(Playing(hint, "HintIdle"));
+
+		c.hintButton.onClick.Invoke();	// the next hint
+		Assert.NotEqual(-1, gameplay.hintedObjectIndex);
+		Assert.Equal(5, GlobalVariables.coins);
+		EngineHost.Run(0.3f);
+		c.hintButton.onClick.Invoke();
+		Assert.True(c.shopPopup.activeSelf);
 	}
 
 	[Fact]

@@ -810,6 +810,7 @@ public partial class GameplayManager : MonoBehaviour
 
         StopCoroutine("BonusProgresBarCoroutine");
         StopCoroutine("BonusProgresBarCoroutineAfterPause");
+        bonusTimeLeftWhenPaused = 0f;
         StartCoroutine("BonusProgresBarCoroutine");
 
         //animation play

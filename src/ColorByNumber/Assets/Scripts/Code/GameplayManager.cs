@@ -217,6 +217,11 @@ public partial class GameplayManager : MonoBehaviour {
 						}
 					}
 				}
+				if(hintedObjectIndex!=-1&&hintedObjectIndex==currentHiddenObjects.IndexOf(foundObjectProperties)){
+					hintedObjectIndex=-1;
+					LevelControler.Instance.hintHolder.GetComponent<RectTransform>().anchoredPosition=new Vector3(-2200f,0f,0f);
+					LevelControler.Instance.hintHolder.transform.GetChild(0).GetComponent<Animator>().Play("HintIdle", 0, 0f);
+				}
 				break;
 			case 5:
 				for (int i=0; i<LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++) {
@@ -280,6 +285,7 @@ public partial class GameplayManager : MonoBehaviour {
 	IEnumerator BonusProgresBarCoroutineAfterPause(){
 		LevelControler.Instance.bonusProgressHolder.SetActive (true);
 		bonusTimerStartTime = Time.time - bonusTime + bonusTimeLeftWhenPaused;
+		StartCoroutine("ShowBonusTimeProgresBar");
 		while (bonusTimerStartTime + bonusTime > Time.time) {
 			if(scoreTemp!=score){
 				CalculateCurrentMultiplier();
