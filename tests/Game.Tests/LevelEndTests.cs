@@ -138,6 +138,9 @@ public class LevelEndTests : EngineTest
 
 		Click(C.finishHomeButton);
 		Through("MainMenu");
+		EngineHost.Frame();
+		Assert.True(SoundManager.Instance.menuMusic[0].isPlaying);
+		Assert.False(SoundManager.Instance.gameplayMusic[0].isPlaying);
 	}
 
 	[Fact]

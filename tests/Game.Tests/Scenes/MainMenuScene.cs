@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 // The MainMenu scene as Unity holds it: the root "Canvas" (MenuManager, popups, dialog) and the level-select menu with
 // its registry (LevelSelectControler) and LevelSelectManager, a vertical world list and one horizontal level list per
-// world (world 0's with the native-ad card first); each card's button calls its list's SelectWorld/SelectLevel.
+// world (world 0's with the native-ad card first), shown one at a time; each card's button calls its list's
+// SelectWorld/SelectLevel, and the back button shows the world list again.
 public static class MainMenuScene
 {
 	public const int Worlds = 2, Levels = 6;
@@ -65,7 +66,8 @@ public static class MainMenuScene
 		Button(Ui("SettingsButton", menu)).onClick.AddListener(() => menus.ShowMenu(controler.settingsPopup));
 		Button(Ui("CoinsButton", menu)).onClick.AddListener(() => menus.ShowPopUpMenu(controler.watchVideoPopup));
 
-		controler.worldsScrollRectHolder = Ui("WorldsScrollRect", Ui("Worlds", menu));
+		GameObject worlds = Ui("Worlds", menu);
+		controler.worldsScrollRectHolder = Ui("WorldsScrollRect", worlds);
 		ScrollRectSnapController worldList = List(controler.worldsScrollRectHolder, false);
 		for (int w = 0; w < Worlds; w++)
 		{
@@ -80,6 +82,11 @@ public static class MainMenuScene
 		}
 
 		controler.levelsScrollRectsHolder = Ui("Levels", menu);
+		Button(Ui("BackButton", menu)).onClick.AddListener(() =>	// from the levels back to the world list
+		{
+			worlds.SetActive(true);
+			controler.levelsScrollRectsHolder.SetActive(false);
+		});
 		for (int w = 0; w < Worlds; w++)
 		{
 			GameObject levels = Ui("World" + w + "Levels", controler.levelsScrollRectsHolder);

@@ -28,6 +28,7 @@ public static class SplashScene
 			sound.menuMusic = new[] { Audio(sound, "MenuMusic", 60f) };
 			sound.gameplayMusic = new[] { Audio(sound, "GameplayMusic", 60f) };
 			sound.soundButtonClick = Audio(sound, "ButtonClick", 0.2f);
+			sound.worldToLevelsSwipe = Audio(sound, "WorldToLevelsSwipe", 0.5f);
 
 			GameObject fakeLoading = new GameObject("FakeLoading");
 			fakeLoading.AddComponent<FakeLoading>();

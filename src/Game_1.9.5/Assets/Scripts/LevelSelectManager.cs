@@ -15,10 +15,12 @@ public class LevelSelectManager : MonoBehaviour
 		selectedWorld = GlobalVariables.selectedWorld;
 	}
 
+	// the menu opens on the world list, with the player's coins and the menu music
 	void Start()
 	{
 		SetWorldCards();
-		WorldSelected(selectedWorld);
+		LevelSelectControler.Instance.coinsNumber.text = GlobalVariables.coins.ToString();
+		SoundManager.Instance.Play_MenuMusic();
 	}
 
 	// each world card shows locked or open (a world is open once its first level is), its stars, and the player's
@@ -47,11 +49,16 @@ public class LevelSelectManager : MonoBehaviour
 		}
 	}
 
-	// shows the level list of that world (child <world> of levelsScrollRectsHolder) with its locked levels and stars
+	// shows the level list of that world (child <world> of levelsScrollRectsHolder) in place of the world list, with
+	// its locked levels and stars; the scene's back button shows the world list again
 	public void WorldSelected(int world)
 	{
 		selectedWorld = world;
 		GlobalVariables.selectedWorld = world;
+
+		LevelSelectControler.Instance.worldsScrollRectHolder.transform.parent.gameObject.SetActive(false);
+		LevelSelectControler.Instance.levelsScrollRectsHolder.SetActive(true);
+		SoundManager.Instance.Play_WorldsToLevelsSwipe();
 
 		Transform levelLists = LevelSelectControler.Instance.levelsScrollRectsHolder.transform;
 
