@@ -168,7 +168,7 @@ public class CameraZoom_Tut : MonoBehaviour
             {
                 touchDeltaPosition = Vector2.Lerp(touchDeltaPosition, Vector2.zero, 0.2f);
               
-                this.linkedCamera.transform.Translate(new Vector3(-touchDeltaPosition.x, -touchDeltaPosition.y) * (Time.deltaTime * 1.5f));
+                this.linkedCamera.transform.Translate(new Vector3(touchDeltaPosition.x, touchDeltaPosition.y) * (Time.deltaTime * 1.5f));
 
                 float height = linkedCamera.orthographicSize;
                 float width = height * Screen.width / Screen.height;
@@ -227,7 +227,10 @@ public class CameraZoom_Tut : MonoBehaviour
                 StartZoomingOut(() => { TutorialManager.Instance.NextStep(); });
             }
 
-            linkedCamera.orthographicSize += deltaMagnitudeDiff * (orthoZoomSpeed * Time.deltaTime);
+            if (deltaPrevDist != deltaCurDist)
+            {
+                linkedCamera.orthographicSize += deltaMagnitudeDiff * (orthoZoomSpeed * Time.deltaTime);
+            }
             linkedCamera.orthographicSize = Mathf.Clamp(linkedCamera.orthographicSize, minCameraSize, maxCameraSize);
 
 

@@ -45,6 +45,8 @@ namespace UnityEngine
 
 		public static ILogger logger => instance;
 
+		public static bool isDebugBuild => EngineHost.DevelopmentBuild;
+
 		internal static void Write(string kind, object message)
 		{
 			if (!instance.logEnabled)

@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static List<string> BuildScenes = new List<string>(DefaultScenes);
 		public static List<string> OpenedUrls = new List<string>();
 		public static bool QuitCalled;
+		public static bool DevelopmentBuild;	// a release build unless the host says otherwise
 		public static int ScreenWidth = 1920;
 		public static int ScreenHeight = 1080;
 		public static float Dpi = 320f;
@@ -74,6 +75,7 @@ namespace UnityEngine
 			activeScene = DefaultScenes[0];
 			OpenedUrls.Clear();
 			QuitCalled = false;
+			DevelopmentBuild = false;
 			ScreenWidth = 1920;
 			ScreenHeight = 1080;
 			Dpi = 320f;

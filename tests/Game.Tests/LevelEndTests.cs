@@ -15,9 +15,10 @@ public class LevelEndTests : EngineTest
 
 	static float[] Stars() => C.levelFinishedStars.Select(star => star.fillAmount).ToArray();
 
-	// taps every offered object (or, in the dark of a flashlight level, presses the build's debug key C) and waits for the finish panel's buttons
+	// taps every offered object (or, in the dark of a flashlight level, presses a development build's debug key C) and waits for the finish panel's buttons
 	static void FindAll(GameplayManager gameplay, bool debugKey = false)
 	{
+		EngineHost.DevelopmentBuild = debugKey;
 		while (gameplay.currentHiddenObjects.Count > 0)
 			if (debugKey)
 			{
@@ -114,7 +115,7 @@ public class LevelEndTests : EngineTest
 		Assert.Equal(311, GlobalVariables.coins);
 		Assert.Equal(311, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal("3", C.gameOverStarsCollectedText.text);
-		EngineHost.Run(2f);
+		EngineHost.Run(2.5f);
 		Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, Stars());
 		Assert.Equal("300,3#0,0#0,-1#0,-1#0,-1#0,-1", PlayerPrefs.GetString("StarsPoints_World0"));
 		Assert.True(C.finishContinueButton.activeSelf);

@@ -259,6 +259,10 @@ public class LevelTests : EngineTest
 		resume.onClick.Invoke();
 		EngineHost.Run(2f);
 		Near(435f, bar.minWidth, 15f);
+		pause.onClick.Invoke();	// paused again in the resumed window
+		EngineHost.Run(3f);
+		resume.onClick.Invoke();
+		EngineHost.Run(0.5f);
 
 		LevelScene.Tap(gameplay.currentHiddenObjects[0]);	// the second quick find opens a new window
 		Assert.Equal(30, gameplay.score);
@@ -312,13 +316,26 @@ public class LevelTests : EngineTest
 		Assert.True(gameplay.isZoomedIn);
 		Assert.False(gameplay.isZooming);
 		LevelScene.Drag(new Vector2(900f, 500f), new Vector2(1000f, 500f));
-		Assert.InRange(camera.transform.position.x, -0.5f, -0.3f);
+		Assert.InRange(camera.transform.position.x, -0.6f, -0.47f);	// the drag's 0.46 and a glide on the same way
 
 		LevelScene.Controler.hintButton.onClick.Invoke();
 		Assert.Equal(100, GlobalVariables.coins);
 		EngineHost.Run(1f);
 		Near(LevelScene.CameraSize, camera.orthographicSize);
 		Assert.Equal(80, GlobalVariables.coins);
+
+		// two fingers that stop moving stop the zoom
+		Touch left = new Touch { position = new Vector2(740f, 540f), deltaPosition = new Vector2(-20f, 0f), phase = TouchPhase.Moved };
+		Touch right = new Touch { position = new Vector2(1180f, 540f), deltaPosition = new Vector2(20f, 0f), phase = TouchPhase.Moved };
+		EngineHost.SetTouches(left, right);
+		EngineHost.Frame();
+		float size = camera.orthographicSize;
+		Assert.InRange(size, 4f, 5f);
+		left.deltaPosition = right.deltaPosition = Vector2.zero;
+		left.phase = right.phase = TouchPhase.Stationary;
+		EngineHost.SetTouches(left, right);
+		EngineHost.Run(0.1f);
+		Assert.Equal(size, camera.orthographicSize);
 	}
 
 	[Fact]
@@ -359,6 +376,18 @@ public class LevelTests : EngineTest
 		Assert.True(gameplay.flashLightHolder.activeSelf);
 		Assert.True(c.hintButtonAnimator.gameObject.activeSelf);
 		Assert.True(c.textHOHolder.activeSelf);
+	}
+
+	[Fact]
+	public void AStoryEndBringsThePlayBackInALayoutWithoutTheHintButtonAnimator()
+	{
+		LevelScene.Splash();
+		GlobalVariables.storyLevelXmls[0][5] = "Story1.xml";
+		GameplayManager gameplay = LevelScene.Load(0, 5);
+		LevelScene.Controler.hintButtonAnimator = null;
+		gameplay.DisableNotStoryElements();
+		gameplay.EnableElementsAcordingToGameplay();
+		Assert.True(gameplay.flashLightHolder.activeSelf);
 	}
 
 	[Fact]
@@ -453,7 +482,11 @@ public class LevelTests : EngineTest
 		c.continueButtonHolder.GetComponent<Button>().onClick.Invoke();
 		EngineHost.Frame();
 		Near(filled, meter.fillAmount, 0.02f);
-		EngineHost.Run(7.5f);
+		EngineHost.Run(2f);
+		c.pauseButton.GetComponent<Button>().onClick.Invoke();	// paused again while the meter fills on
+		EngineHost.Run(5f);
+		c.continueButtonHolder.GetComponent<Button>().onClick.Invoke();
+		EngineHost.Run(5.5f);
 		Assert.InRange(meter.fillAmount, 0.9f, 0.99f);
 		EngineHost.Run(0.5f);
 		Assert.Equal(1f, meter.fillAmount);

@@ -120,6 +120,23 @@ public class StoryTests : EngineTest
 	}
 
 	[Fact]
+	public void AStoryWhoseLastItemIsGatedByAnUnmetConditionEndsAfterTheItemBefore()
+	{
+		string xml = ((TextAsset)Resources.Load("Story/en/Story1")).text;
+		EngineHost.RegisterResource("Story/en/Story1", new TextAsset(xml.Insert(xml.LastIndexOf("type=\"StoryLine\""), "condition=\"Lost\" ")));
+		Load();
+		Hold(Answers()[0], 0.3f);
+		Assert.True(EngineHost.RunUntil(() => Story.canTapToContinue, 5f));
+		Next();
+		Assert.Equal("Let's start in the <b>square</b>.", Story.leftCharacterText.text);
+
+		Tap();
+		EngineHost.Run(3f);
+		Assert.True(Playing(Story.transparentBackgroundAnimator, "Hide"));
+		Assert.True(LevelScene.Controler.gameOverPanel.activeSelf);
+	}
+
+	[Fact]
 	public void TheOtherAnswerLeavesTheConditionUnmetSoTheItemItGatesIsSkipped()
 	{
 		PlayerPrefs.SetString("Conditions", "MetAnna");	// kept from an earlier story

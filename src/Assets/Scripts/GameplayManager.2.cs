@@ -83,7 +83,7 @@ public partial class GameplayManager : MonoBehaviour
 
     public void EnableElementsAcordingToGameplay()
     {
-        if (LevelControler.Instance.hintButtonAnimator.gameObject != null)
+        if (LevelControler.Instance.hintButtonAnimator != null)
             LevelControler.Instance.hintButtonAnimator.gameObject.SetActive(true);
 
         if (LevelControler.Instance.pauseButton != null)
@@ -131,7 +131,7 @@ public partial class GameplayManager : MonoBehaviour
         // Timed mode
         else if (gameMode == 1)
         {
-            if (LevelControler.Instance.timeAttackTimerHolder.gameObject != null)
+            if (LevelControler.Instance.timeAttackTimerHolder != null)
                 LevelControler.Instance.timeAttackTimerHolder.gameObject.SetActive(true);
 
             LevelControler.Instance.hiddenObjectsHolderInterface.gameObject.SetActive(true);
@@ -324,7 +324,7 @@ public partial class GameplayManager : MonoBehaviour
         // Mosaic mode
         else if (gameMode == 8)
         {
-            if (LevelControler.Instance.mosaicGamePanelHolder.transform.parent.gameObject != null)
+            if (LevelControler.Instance.mosaicGamePanelHolder != null)
                 LevelControler.Instance.mosaicGamePanelHolder.transform.parent.gameObject.SetActive(true);
 
             if (!GlobalVariables.tutorialCompletedMosaicGame)
@@ -631,7 +631,7 @@ public partial class GameplayManager : MonoBehaviour
         }
 
         // [Debug] Check for c key to auto click on element
-        if(Input.GetKeyDown(KeyCode.C))
+        if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.C))
         {
             if(currentHiddenObjects.Count > 0)
             {
@@ -676,6 +676,7 @@ public partial class GameplayManager : MonoBehaviour
         else
         {
             clicksTimeoutStartTime = Time.time;
+            clicksTimeoutCounter = 0;
         }
 
         SoundManager.Instance.Play_Wrong();

@@ -84,11 +84,13 @@ public partial class GameplayManager : MonoBehaviour
 						clicksTimeoutStartTime = Time.time;
 						clicksTimeoutCounter = 0;
 						StopCoroutine("BonusProgresBarCoroutine");
+						StopCoroutine("BonusProgresBarCoroutineAfterPause");
 						if (GlobalVariables.isAmazon)
 						{
 							StopCoroutine("HintProgressCoroutine");
+							StopCoroutine("HintProgressAfterPauseCoroutine");
 						}
-						if (bonusTime + bonusTimerStartTime > Time.time && bonusTimeLeftWhenPaused <= 0)
+						if (bonusTime + bonusTimerStartTime > Time.time)
 						{
 							bonusTimeLeftWhenPaused = bonusTime + bonusTimerStartTime - Time.time;
 						}
@@ -101,7 +103,7 @@ public partial class GameplayManager : MonoBehaviour
 						{
 							if (hintValue == 0)
 							{
-								if (6 + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+								if (6 + hintFillStartTime > Time.time)
 								{
 									hintTimeLeftWhenPaused = 6 + hintFillStartTime - Time.time;
 								}
@@ -112,7 +114,7 @@ public partial class GameplayManager : MonoBehaviour
 							}
 							else if (hintValue == 1)
 							{
-								if (10 + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+								if (10 + hintFillStartTime > Time.time)
 								{
 									hintTimeLeftWhenPaused = 10 + hintFillStartTime - Time.time;
 								}
@@ -123,7 +125,7 @@ public partial class GameplayManager : MonoBehaviour
 							}
 							else
 							{
-								if (15 + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+								if (15 + hintFillStartTime > Time.time)
 								{
 									hintTimeLeftWhenPaused = 15 + hintFillStartTime - Time.time;
 								}

@@ -264,7 +264,7 @@ public class CameraZoom : MonoBehaviour
             if(smoothEnd == true)
             {
                 touchDeltaPosition = Vector3.Lerp(touchDeltaPosition, Vector3.zero,0.2f);
-                linkedCamera.transform.Translate(-touchDeltaPosition.x * (Time.deltaTime * 1.5f), -touchDeltaPosition.y * (Time.deltaTime * 1.5f), 0);
+                linkedCamera.transform.Translate(touchDeltaPosition.x * (Time.deltaTime * 1.5f), touchDeltaPosition.y * (Time.deltaTime * 1.5f), 0);
 
                 float height = linkedCamera.orthographicSize;
                 float width = height * Screen.width / Screen.height;
@@ -313,9 +313,9 @@ public class CameraZoom : MonoBehaviour
             if (prevMagnitude != currentMagnitude)
             {
                 deltaMagnitudeDiff = prevMagnitude- currentMagnitude;
+                linkedCamera.orthographicSize += deltaMagnitudeDiff * (orthoZoomSpeed * Time.deltaTime);
             }
 
-            linkedCamera.orthographicSize += deltaMagnitudeDiff * (orthoZoomSpeed * Time.deltaTime);
             linkedCamera.orthographicSize = Mathf.Clamp(linkedCamera.orthographicSize, minCameraSize, maxCameraSize);
 
             if (linkedCamera.orthographicSize >= 2.6f)

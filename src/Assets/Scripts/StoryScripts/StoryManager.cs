@@ -197,6 +197,13 @@ public class StoryManager : MonoBehaviour
                 {
                     currentStoryItemIndex++;
                     storyItemIndex++;
+
+                    if (storyItemIndex == xml.SelectNodes("xml/storyItem").Count) //No item is left to show, so the story ends
+                    {
+                        canTapToContinue = true;
+                        ShowFullText();
+                        return;
+                    }
                 }
 
                 else //We found correct item

@@ -153,6 +153,8 @@ public partial class GameplayManager : MonoBehaviour
 
     public IEnumerator GamePauseMain()
     {
+        bool pausing = gameStarted && !gamePaused && !menuManager.popupOpened;
+
         if (gameStarted && !gamePaused)
         {
             if (Camera.main.GetComponent<CameraZoom>() != null)
@@ -185,7 +187,7 @@ public partial class GameplayManager : MonoBehaviour
             LevelControler.Instance.continueButtonHolder.transform.parent.GetComponent<Animator>().Play("StartButtonIdle");
         }
         
-        if (gameStarted && !gamePaused && !menuManager.popupOpened)
+        if (pausing)
         {
             gamePaused = true;
 
@@ -205,13 +207,15 @@ public partial class GameplayManager : MonoBehaviour
             menuManager.ShowPopUpMenu(LevelControler.Instance.pausePanel);
 
             StopCoroutine("BonusProgresBarCoroutine");
+            StopCoroutine("BonusProgresBarCoroutineAfterPause");
 
             if (GlobalVariables.isAmazon)
             {
                 StopCoroutine("HintProgressCoroutine");
+                StopCoroutine("HintProgressAfterPauseCoroutine");
             }
 
-            if (bonusTime + bonusTimerStartTime > Time.time && bonusTimeLeftWhenPaused <= 0)
+            if (bonusTime + bonusTimerStartTime > Time.time)
             {
                 bonusTimeLeftWhenPaused = bonusTime + bonusTimerStartTime - Time.time;
             }
@@ -224,7 +228,7 @@ public partial class GameplayManager : MonoBehaviour
             {
                 if (hintValue == 0)
                 {
-                    if (6f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+                    if (6f + hintFillStartTime > Time.time)
                     {
                         hintTimeLeftWhenPaused = 6f + hintFillStartTime - Time.time;
                     }
@@ -235,7 +239,7 @@ public partial class GameplayManager : MonoBehaviour
                 }
                 else if (hintValue == 1)
                 {
-                    if (10f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+                    if (10f + hintFillStartTime > Time.time)
                     {
                         hintTimeLeftWhenPaused = 10f + hintFillStartTime - Time.time;
                     }
@@ -246,7 +250,7 @@ public partial class GameplayManager : MonoBehaviour
                 }
                 else
                 {
-                    if (15f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0)
+                    if (15f + hintFillStartTime > Time.time)
                     {
                         hintTimeLeftWhenPaused = 15f + hintFillStartTime - Time.time;
                     }

@@ -316,29 +316,31 @@ public partial class GameplayManager : MonoBehaviour {
 				menuManager.ShowPopUpMenu (LevelControler.Instance.pausePanel);
 				StartCoroutine("SceneHolderDisable");
 				StopCoroutine("BonusProgresBarCoroutine");
+				StopCoroutine("BonusProgresBarCoroutineAfterPause");
 			if(GlobalVariables.isAmazon){
 			StopCoroutine("HintProgressCoroutine");
+			StopCoroutine("HintProgressAfterPauseCoroutine");
 			}
-			if (bonusTime + bonusTimerStartTime > Time.time && bonusTimeLeftWhenPaused <= 0) {
+			if (bonusTime + bonusTimerStartTime > Time.time) {
 				bonusTimeLeftWhenPaused = bonusTime + bonusTimerStartTime - Time.time;
 			} else {
 				bonusTimeLeftWhenPaused = bonusTimeLeftWhenPaused + bonusTimerStartTime - Time.time;
 			}
 			if(GlobalVariables.isAmazon){
 			if (hintValue == 0) {
-				if (6f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0) {
+				if (6f + hintFillStartTime > Time.time) {
 					hintTimeLeftWhenPaused = 6f + hintFillStartTime - Time.time;
 				} else {
 					hintTimeLeftWhenPaused = hintTimeLeftWhenPaused + hintFillStartTime - Time.time;
 				}
 			}else if(hintValue == 1) {
-				if (10f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0) {
+				if (10f + hintFillStartTime > Time.time) {
 					hintTimeLeftWhenPaused = 10f + hintFillStartTime - Time.time;
 				} else {
 					hintTimeLeftWhenPaused = hintTimeLeftWhenPaused + hintFillStartTime - Time.time;
 				}
 			}else{
-				if (15f + hintFillStartTime > Time.time && hintTimeLeftWhenPaused <= 0) {
+				if (15f + hintFillStartTime > Time.time) {
 					hintTimeLeftWhenPaused = 15f + hintFillStartTime - Time.time;
 				} else {
 					hintTimeLeftWhenPaused = hintTimeLeftWhenPaused + hintFillStartTime - Time.time;
