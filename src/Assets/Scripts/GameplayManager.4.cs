@@ -161,9 +161,9 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel+1]-GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel]);
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
-				step = ((GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
-				while (GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel]);
+				step = ((GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
+				while (GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -175,9 +175,9 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel+1]-GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel]);
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
-				step = ((GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
-				while (GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel]);
+				step = ((GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
+				while (GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -189,9 +189,9 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel+1]-GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel]);
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
-				step = ((GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
-				while (GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel]);
+				step = ((GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
+				while (GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -203,9 +203,9 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel+1]-GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel]);
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
-				step = ((GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
-				while (GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel]);
+				step = ((GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
+				while (GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -217,9 +217,9 @@ public partial class GameplayManager : MonoBehaviour {
 					LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel+1]-GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel]);
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
-				step = ((GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
-				while (GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel]);
+				step = ((GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
+				while (GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}

@@ -327,10 +327,10 @@ public partial class GameplayManager : MonoBehaviour {
                     {//FILL MORE THAN 1 STAR
                         for (int i = 1; i <= starsCollectedThisGameplay - starsCollected; i++)
                         {
-                            if (starsCollected > 0)
+                            if (starsCollected + i > 1)
                             {
-                                fillAmount = (GlobalVariables.starValuesLevel1[starsCollected + i - 1] - currentFill) / 60 * stepSpeed;
-                                while (currentFill <= GlobalVariables.starValuesLevel1[starsCollected + i - 1])
+                                fillAmount = (GlobalVariables.starValuesLevel1[starsCollected + i - 1] - GlobalVariables.starValuesLevel1[starsCollected + i - 2] - currentFill) / 60 * stepSpeed;
+                                while (currentFill <= GlobalVariables.starValuesLevel1[starsCollected + i - 1] - GlobalVariables.starValuesLevel1[starsCollected + i - 2])
                                 {
                                     LevelControler.Instance.levelFinishedStars[starsCollected + i - 1].fillAmount = currentFill / (GlobalVariables.starValuesLevel1[starsCollected + i - 1] - GlobalVariables.starValuesLevel1[starsCollected + i - 2]);
                                     currentFill += fillAmount;
@@ -400,10 +400,10 @@ public partial class GameplayManager : MonoBehaviour {
                     {//FILL MORE THAN 1 STAR
                         for (int i = 1; i <= starsCollectedThisGameplay - starsCollected; i++)
                         {
-                            if (starsCollected > 0)
+                            if (starsCollected + i > 1)
                             {
-                                fillAmount = (GlobalVariables.starValuesLevel2[starsCollected + i - 1] - currentFill) / 60 * stepSpeed;
-                                while (currentFill <= GlobalVariables.starValuesLevel2[starsCollected + i - 1])
+                                fillAmount = (GlobalVariables.starValuesLevel2[starsCollected + i - 1] - GlobalVariables.starValuesLevel2[starsCollected + i - 2] - currentFill) / 60 * stepSpeed;
+                                while (currentFill <= GlobalVariables.starValuesLevel2[starsCollected + i - 1] - GlobalVariables.starValuesLevel2[starsCollected + i - 2])
                                 {
                                     LevelControler.Instance.levelFinishedStars[starsCollected + i - 1].fillAmount = currentFill / (GlobalVariables.starValuesLevel2[starsCollected + i - 1] - GlobalVariables.starValuesLevel2[starsCollected + i - 2]);
                                     currentFill += fillAmount;
@@ -473,10 +473,10 @@ public partial class GameplayManager : MonoBehaviour {
                     {//FILL MORE THAN 1 STAR
                         for (int i = 1; i <= starsCollectedThisGameplay - starsCollected; i++)
                         {
-                            if (starsCollected > 0)
+                            if (starsCollected + i > 1)
                             {
-                                fillAmount = (GlobalVariables.starValuesLevel3[starsCollected + i - 1] - currentFill) / 60 * stepSpeed;
-                                while (currentFill <= GlobalVariables.starValuesLevel3[starsCollected + i - 1])
+                                fillAmount = (GlobalVariables.starValuesLevel3[starsCollected + i - 1] - GlobalVariables.starValuesLevel3[starsCollected + i - 2] - currentFill) / 60 * stepSpeed;
+                                while (currentFill <= GlobalVariables.starValuesLevel3[starsCollected + i - 1] - GlobalVariables.starValuesLevel3[starsCollected + i - 2])
                                 {
                                     LevelControler.Instance.levelFinishedStars[starsCollected + i - 1].fillAmount = currentFill / (GlobalVariables.starValuesLevel3[starsCollected + i - 1] - GlobalVariables.starValuesLevel3[starsCollected + i - 2]);
                                     currentFill += fillAmount;
@@ -546,10 +546,10 @@ public partial class GameplayManager : MonoBehaviour {
                     {//FILL MORE THAN 1 STAR
                         for (int i = 1; i <= starsCollectedThisGameplay - starsCollected; i++)
                         {
-                            if (starsCollected > 0)
+                            if (starsCollected + i > 1)
                             {
-                                fillAmount = (GlobalVariables.starValuesLevel4[starsCollected + i - 1] - currentFill) / 60 * stepSpeed;
-                                while (currentFill <= GlobalVariables.starValuesLevel4[starsCollected + i - 1])
+                                fillAmount = (GlobalVariables.starValuesLevel4[starsCollected + i - 1] - GlobalVariables.starValuesLevel4[starsCollected + i - 2] - currentFill) / 60 * stepSpeed;
+                                while (currentFill <= GlobalVariables.starValuesLevel4[starsCollected + i - 1] - GlobalVariables.starValuesLevel4[starsCollected + i - 2])
                                 {
                                     LevelControler.Instance.levelFinishedStars[starsCollected + i - 1].fillAmount = currentFill / (GlobalVariables.starValuesLevel4[starsCollected + i - 1] - GlobalVariables.starValuesLevel4[starsCollected + i - 2]);
                                     currentFill += fillAmount;
@@ -619,10 +619,10 @@ public partial class GameplayManager : MonoBehaviour {
                     {//FILL MORE THAN 1 STAR
                         for (int i = 1; i <= starsCollectedThisGameplay - starsCollected; i++)
                         {
-                            if (starsCollected > 0)
+                            if (starsCollected + i > 1)
                             {
-                                fillAmount = (GlobalVariables.starValuesLevel5[starsCollected + i - 1] - currentFill) / 60 * stepSpeed;
-                                while (currentFill <= GlobalVariables.starValuesLevel5[starsCollected + i - 1])
+                                fillAmount = (GlobalVariables.starValuesLevel5[starsCollected + i - 1] - GlobalVariables.starValuesLevel5[starsCollected + i - 2] - currentFill) / 60 * stepSpeed;
+                                while (currentFill <= GlobalVariables.starValuesLevel5[starsCollected + i - 1] - GlobalVariables.starValuesLevel5[starsCollected + i - 2])
                                 {
                                     LevelControler.Instance.levelFinishedStars[starsCollected + i - 1].fillAmount = currentFill / (GlobalVariables.starValuesLevel5[starsCollected + i - 1] - GlobalVariables.starValuesLevel5[starsCollected + i - 2]);
                                     currentFill += fillAmount;

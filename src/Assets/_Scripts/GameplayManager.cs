@@ -117,18 +117,18 @@ public partial class GameplayManager : MonoBehaviour {
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 4)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel4[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel5[loopIndex];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4[loopIndex + 1] - GlobalVariables.starValuesLevel4[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5[loopIndex + 1] - GlobalVariables.starValuesLevel5[loopIndex]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel4[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel4[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel5[loopIndex] - levelPoints) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel5[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
