@@ -351,7 +351,7 @@ public partial class GameplayManager : MonoBehaviour {
 			auxPoints *= 3;
 			if(auxPoints > 1000000){
 				text += ((int)auxPoints/1000000).ToString()+" ";
-				text += ((int)(auxPoints%1000000)/1000).ToString() + " 000";
+				text += ((int)(auxPoints%1000000)/1000).ToString("000") + " 000";
 			}else if(auxPoints > 1000){
 				text += ((int)auxPoints/1000).ToString() + " 000";
 			}else if(basicPointsValue*3 < 1000){
@@ -360,7 +360,7 @@ public partial class GameplayManager : MonoBehaviour {
 		}else{
 			if(auxPoints > 1000000){
 				text += ((int)auxPoints/1000000).ToString()+" ";
-				text += ((int)(auxPoints%1000000)/1000).ToString() + " 000";
+				text += ((int)(auxPoints%1000000)/1000).ToString("000") + " 000";
 			}else if(auxPoints >= 1000){
 				text += ((int)auxPoints/1000).ToString() + " 000";
 			}else if(points < 1000){

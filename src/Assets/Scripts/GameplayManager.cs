@@ -492,6 +492,8 @@ public partial class GameplayManager : MonoBehaviour
 							}
 						}
 					}
+				}else{
+					GlobalVariables.lastTwoObjects = string.Empty;
 				}
 			}else{
 				GlobalVariables.lastTwoObjects = string.Empty;

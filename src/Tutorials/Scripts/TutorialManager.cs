@@ -792,9 +792,9 @@ public class TutorialManager : MonoBehaviour {
                 if (basicPointsValue > 1000000)
                 {
                     pointsNumberText += (basicPointsValue / 1000000) + ".";
-                    pointsNumberText += ((basicPointsValue) % 1000000) / 1000 + ".000 PTS";
+                    pointsNumberText += (((basicPointsValue) % 1000000) / 1000).ToString("000") + ".000 PTS";
                 }
-                else if (basicPointsValue > 1000)
+                else if (basicPointsValue >= 1000)
                 {
                     pointsNumberText += (basicPointsValue / 1000) + ".000 PTS";
                 }

@@ -45,8 +45,13 @@ public class Timer : MonoBehaviour {
 		}
 		else if(seconds <= 0)
 		{
-			minutes = 0;
-			seconds = 0;
+			minutes += Mathf.Floor(seconds / 60);
+			seconds = (seconds % 60 + 60) % 60;
+			if(minutes < 0)
+			{
+				minutes = 0;
+				seconds = 0;
+			}
 		}
 	}
 

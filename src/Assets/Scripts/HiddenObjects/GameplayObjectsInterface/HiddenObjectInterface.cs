@@ -33,7 +33,8 @@ public class HiddenObjectInterface : MonoBehaviour {
     //--if current hidden object is of type SceneParts, then we refresh interface using this function
     public void SetRawImage(RawImage ri)
     {
-        hiddenObjectRawImage = ri;
+        hiddenObjectRawImage.texture = ri.texture;
+        hiddenObjectRawImage.uvRect = ri.uvRect;
     }
 
     //-----------------------------------------------
