@@ -86,11 +86,19 @@ public class CrossPromotion : MonoBehaviour
             if (www.isDone)
             {
                 string response = www.text;
-                XElement xmlAssets = XElement.Parse(response);
+                //A page that is no XML (e.g. a Wi-Fi login page) counts as one without a path
+                XElement xmlAssets = new XElement("root");
+                try
+                {
+                    xmlAssets = XElement.Parse(response);
+                }
+                catch (XmlException)
+                {
+                }
                 IEnumerable<XElement> elementsAssets = xmlAssets.Elements();
                 int count = elementsAssets.Count();
                 
-                if (elementsAssets.ElementAt(0).Name.ToString().Equals("path"))
+                if (count > 0 && elementsAssets.ElementAt(0).Name.ToString().Equals("path"))
                 {
                     CrossPromotion.xmlURL = elementsAssets.ElementAt(0).Value;
                     CrossPromotion.xmlURL += "Android/" + GlobalVariables.applicationID + "/CrossPromotionData.xml";
