@@ -68,6 +68,8 @@ public class CrossPromotion : MonoBehaviour
 
         if (!loadingFinished)
         {
+            //Time is up: stop the download, so that only the cache load finishes the loading
+            StopCoroutine("GetCrossPromotionData");
             StartCoroutine("LoadCrossPromotionDataFromCache");
         }
     }
