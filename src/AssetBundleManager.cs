@@ -108,14 +108,21 @@ public class AssetBundleManager : MonoBehaviour
 			// Put our response into an XML string 
 			string xmlString = www.text;
 			
-			// Parse our xml 
-			XElement xmlResults = XElement.Parse(xmlString);
+			// Parse our xml; a page that is no XML (e.g. a Wi-Fi login page) counts as one without a path
+			XElement xmlResults = new XElement("root");
+			try
+			{
+				xmlResults = XElement.Parse(xmlString);
+			}
+			catch (System.Xml.XmlException)
+			{
+			}
 			
 			var gameObjects = xmlResults.Elements();
 			
 			var gameObjectsCount = gameObjects.Count();
 			
-			if (gameObjects.ElementAt(0).Name.ToString().Equals("path"))
+			if (gameObjectsCount > 0 && gameObjects.ElementAt(0).Name.ToString().Equals("path"))
 			{
 				serverPath = gameObjects.ElementAt(0).Value;
 				
@@ -126,7 +133,9 @@ public class AssetBundleManager : MonoBehaviour
 				
 			}
 		}
-		else
+		
+		// No path: the download failed or the answer held none
+		if (serverPath.Equals(string.Empty))
 		{
 			if (setServerPathAtRuntime)
 			{
