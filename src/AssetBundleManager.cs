@@ -44,7 +44,7 @@ public class AssetBundleManager : MonoBehaviour
 
 	private bool hasConnection = true;
 	
-	public string assetsPathXML = "http://www.content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
+	public string assetsPathXML = "https://www.content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
 
 	public string connectionCheckURL = "https://www.google.com";
 

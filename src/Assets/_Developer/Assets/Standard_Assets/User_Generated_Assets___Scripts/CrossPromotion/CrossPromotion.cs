@@ -12,7 +12,7 @@ using System.Linq;
 public class CrossPromotion : MonoBehaviour
 {
     public static string testURL = "https://www.google.com/";
-    public static string assetsPathXML = "http://www.promo-content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
+    public static string assetsPathXML = "https://www.promo-content.example/content/HiddenObjectsV2/AssetbundlesPath.xml";
     public static string xmlURL;
     public static int version;
     public static bool crossPromotionLoaded = false;
