@@ -63,6 +63,12 @@ public class SoundManager : MonoBehaviour {
 
 	void Awake()
 	{
+		if(instance != null && instance != this)
+		{
+			Destroy(this.gameObject);
+			return;
+		}
+		instance = this;
 		DontDestroyOnLoad(this.gameObject);
 		this.gameObject.name = this.GetType().ToString();
 
