@@ -253,6 +253,8 @@ public class AssetBundleManager : MonoBehaviour
 			GlobalVariables.gameVersionFromXML = 0;
 		}
 		
+		www.Dispose();
+		
 		if (serverPath.Equals(string.Empty))
 		{
 			setServerPathAtRuntime = false;
@@ -374,6 +376,7 @@ public class AssetBundleManager : MonoBehaviour
 					GameplayManager.gameplayManager.BackToMainMenu();
 				}
 
+				loader.Dispose();
 				yield break;
 			}
 			
@@ -456,6 +459,11 @@ public class AssetBundleManager : MonoBehaviour
 				}
             }
         }
+
+        if (loader != null && loader.error != null)
+        {
+            loader.Dispose();
+        }
     }
     public void LoadScene()
     {
@@ -501,6 +509,7 @@ public class AssetBundleManager : MonoBehaviour
 			//stop when the time interval is > 10 and downloadingProgress is too low
 			if (((Time.realtimeSinceStartup - realtimeSinceStartup) > 10) && (downloadingProgress < 0.1f))
 			{
+				loaderDownloadOnly.Dispose();
 				yield break;
 			}
 
@@ -520,6 +529,10 @@ public class AssetBundleManager : MonoBehaviour
 			loaderDownloadOnly = null;
 
 			assetBundleDownloadOnly.Unload(true);
+        }
+        else
+        {
+			loaderDownloadOnly.Dispose();
         }
 	}
 	
