@@ -76,7 +76,7 @@ public class CrossPromotion : MonoBehaviour
 
     private IEnumerator CheckAssetsAtPath()
     {
-        WWW www = new WWW(assetsPathXML);
+        using WWW www = new WWW(assetsPathXML);
 
         while (!www.isDone)
         {
@@ -117,7 +117,7 @@ public class CrossPromotion : MonoBehaviour
         crossPromotionData = new List<CrossPromotionData>();
         coversCrossPromotionData = new List<CrossPromotionData>();
 
-        WWW www = new WWW(xmlURL); //Load XML with this app promotion!
+        using WWW www = new WWW(xmlURL); //Load XML with this app promotion!
 
         yield return www;
 
@@ -213,7 +213,7 @@ public class CrossPromotion : MonoBehaviour
                 else
                 {
                     //Download icon
-                    WWW download_icon = new WWW(Uri.EscapeUriString(iconAsset));
+                    using WWW download_icon = new WWW(Uri.EscapeUriString(iconAsset));
 
                     if (timeToDownloadIcons > 0f)
                     {
@@ -259,7 +259,7 @@ public class CrossPromotion : MonoBehaviour
                     else
                     {
                         //Download cover
-                        WWW download_cover = new WWW(Uri.EscapeUriString(coverAsset));
+                        using WWW download_cover = new WWW(Uri.EscapeUriString(coverAsset));
 
                         if (timeToDownloadIcons > 0f)
                         {
