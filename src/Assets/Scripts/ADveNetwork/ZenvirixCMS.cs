@@ -140,6 +140,7 @@ public class ZenvirixCMS : MonoBehaviour {
 			break;
 		case "NotReady":
 			Debug.Log ("BANNER UNAVAILABLE");
+			bannerReady = false;
 			break;
 
 		default:
@@ -531,7 +532,7 @@ public class ZenvirixCMS : MonoBehaviour {
 			
         }catch{
 
-            VideoRewardStatus("NotReady#" + coinsVideoReward);
+            VideoRewardStatus("NotReady#" + ID);
 
             Debug.Log("Error Contacting Android!");
 
