@@ -363,7 +363,7 @@ public class GlobalVariables : MonoBehaviour
 		}
 		else
 		{
-			List<string> ims = PlayerPrefs.GetString("CompletedXMLs").Split(',').ToList();
+			List<string> ims = PlayerPrefs.GetString("CompletedXMLs").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			completedStoryXMLs = new List<string>();
 			completedStoryXMLs.AddRange(ims);
 		}
@@ -897,6 +897,11 @@ public class GlobalVariables : MonoBehaviour
 	{
 		try
 		{
+			if (Screen.dpi == 0)
+			{
+				//density unknown, as when it can't be read: smartphone
+				return false;
+			}
 			float width = Screen.width / Screen.dpi;
 			float height = Screen.height / Screen.dpi;
 
