@@ -223,22 +223,22 @@ public class StoryManager : MonoBehaviour
         phoneCallStarted = false; 
         chatingStarted = false;
 
-        XmlNode xmlViewportItem = xml.SelectNodes("xml/storyItem").Item(storyItemIndex);
+        XmlNode storyItemNode = xml.SelectNodes("xml/storyItem").Item(storyItemIndex);
 
         //Ignore Background Item
-        if (xmlViewportItem.Attributes["type"].Value == "Background")
+        if (storyItemNode.Attributes["type"].Value == "Background")
         {
             storyItemIndex++;
             currentStoryItemIndex++;
-            xmlViewportItem = xml.SelectNodes("xml/storyItem").Item(storyItemIndex);
+            storyItemNode = xml.SelectNodes("xml/storyItem").Item(storyItemIndex);
         }
 
-        if (xmlViewportItem.Attributes["type"].Value == "StoryLine" || xmlViewportItem.Attributes["type"].Value == "Narator")
+        if (storyItemNode.Attributes["type"].Value == "StoryLine" || storyItemNode.Attributes["type"].Value == "Narator")
         {
             currentStoryLineType = "StoryLine";
             List<Line> lines = new List<Line>();
 
-            foreach (XmlNode lineNode in xmlViewportItem.ChildNodes)
+            foreach (XmlNode lineNode in storyItemNode.ChildNodes)
             {
                 if (!lineNode.Attributes["actor"].Value.Contains("Empty"))
                 {
@@ -323,21 +323,21 @@ public class StoryManager : MonoBehaviour
             StartCoroutine(TypeText(lines[currentStoryLineIndex].actor, lines[currentStoryLineIndex].emotion, lines[currentStoryLineIndex].text));
         }
 
-        else if (xmlViewportItem.Attributes["type"].Value == "Choices" || xmlViewportItem.Attributes["type"].Value == "ChoicesHairClothes")
+        else if (storyItemNode.Attributes["type"].Value == "Choices" || storyItemNode.Attributes["type"].Value == "ChoicesHairClothes")
         {
             currentStoryLineType = "Choices";
 
             Line question;
 
-            if (xmlViewportItem.ChildNodes.Item(0).Attributes["action"] != null)
+            if (storyItemNode.ChildNodes.Item(0).Attributes["action"] != null)
             {
-                question = new Line(xmlViewportItem.ChildNodes.Item(0).Attributes["actor"].Value, xmlViewportItem.ChildNodes.Item(0).Attributes["emotion"].Value.First().ToString().ToUpper() + xmlViewportItem.ChildNodes.Item(0).Attributes["emotion"].Value.Substring(1).ToLower(), xmlViewportItem.ChildNodes.Item(0).InnerText, xmlViewportItem.ChildNodes.Item(0).Attributes["action"].Value);
+                question = new Line(storyItemNode.ChildNodes.Item(0).Attributes["actor"].Value, storyItemNode.ChildNodes.Item(0).Attributes["emotion"].Value.First().ToString().ToUpper() + storyItemNode.ChildNodes.Item(0).Attributes["emotion"].Value.Substring(1).ToLower(), storyItemNode.ChildNodes.Item(0).InnerText, storyItemNode.ChildNodes.Item(0).Attributes["action"].Value);
 
             }
 
             else
             {
-                question = new Line(xmlViewportItem.ChildNodes.Item(0).Attributes["actor"].Value, xmlViewportItem.ChildNodes.Item(0).Attributes["emotion"].Value.First().ToString().ToUpper() + xmlViewportItem.ChildNodes.Item(0).Attributes["emotion"].Value.Substring(1).ToLower(), xmlViewportItem.ChildNodes.Item(0).InnerText, string.Empty);
+                question = new Line(storyItemNode.ChildNodes.Item(0).Attributes["actor"].Value, storyItemNode.ChildNodes.Item(0).Attributes["emotion"].Value.First().ToString().ToUpper() + storyItemNode.ChildNodes.Item(0).Attributes["emotion"].Value.Substring(1).ToLower(), storyItemNode.ChildNodes.Item(0).InnerText, string.Empty);
             }
 
             if (question.action.ToLower().Contains("sms"))
@@ -357,7 +357,7 @@ public class StoryManager : MonoBehaviour
                 question.actor += "_Calendar";
             }
 
-            XmlNodeList responses = xmlViewportItem.SelectNodes("answer");
+            XmlNodeList responses = storyItemNode.SelectNodes("answer");
 
             List<Answer> answers = new List<Answer>();
 
@@ -435,9 +435,9 @@ public class StoryManager : MonoBehaviour
 
         currentStoryLineIndex = 0;
 
-        XmlNode xmlViewportItem = xml.SelectNodes("xml/storyItem").Item(currentStoryItemIndex).SelectNodes("storyItem").Item(responseIndex).FirstChild;
+        XmlNode responseLinesNode = xml.SelectNodes("xml/storyItem").Item(currentStoryItemIndex).SelectNodes("storyItem").Item(responseIndex).FirstChild;
 
-        if (xmlViewportItem == null)
+        if (responseLinesNode == null)
         {
             currentStoryItemIndex = currentStoryItemIndex + 1;
 
@@ -448,7 +448,7 @@ public class StoryManager : MonoBehaviour
         currentStoryLineType = "StoryLine";
         List<Line> lines = new List<Line>();
 
-        foreach (XmlNode lineNode in xmlViewportItem.ChildNodes)
+        foreach (XmlNode lineNode in responseLinesNode.ChildNodes)
         {
             if (!lineNode.Attributes["actor"].Value.Contains("Empty"))
             {
