@@ -1837,18 +1837,18 @@ public class StoryManager : MonoBehaviour
         {
             case "NextScene":
 
-                int checkLength = System.Text.RegularExpressions.Regex.Matches(actionContent, @"[a-zA-Z]").Count;
+                int letterCount = System.Text.RegularExpressions.Regex.Matches(actionContent, @"[a-zA-Z]").Count;
 
-                if (actionContent.Length - checkLength < 4)
+                if (actionContent.Length - letterCount < 4)
                 {
-                    string _actionContent = actionContent;
+                    string paddedContent = actionContent;
 
-                    for (int i = 0; i < 4 - actionContent.Length + checkLength; i++)
+                    for (int i = 0; i < 4 - actionContent.Length + letterCount; i++)
                     {
-                        _actionContent = "0" + _actionContent;
+                        paddedContent = "0" + paddedContent;
                     }
 
-                    actionContent = _actionContent;
+                    actionContent = paddedContent;
                 }
 
                 nextStoryXml = "scene_" + actionContent + ".xml";
