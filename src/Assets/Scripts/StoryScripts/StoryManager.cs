@@ -1862,11 +1862,11 @@ public class StoryManager : MonoBehaviour
                     {
                         if (!foundMatch && GlobalVariables.storyLevelXmls[k][l].Split(new char[] { '!' }).Length > 1)
                         {
-                            string[] temp = GlobalVariables.storyLevelXmls[k][l].Split(new char[] { '!' });
+                            string[] alternativeXmls = GlobalVariables.storyLevelXmls[k][l].Split(new char[] { '!' });
 
-                            for (int m = 0; m < temp.Length; m++)
+                            for (int m = 0; m < alternativeXmls.Length; m++)
                             {
-                                if (temp[m] == nextStoryXml)
+                                if (alternativeXmls[m] == nextStoryXml)
                                 {
                                     index = m;
                                     foundMatch = true;
