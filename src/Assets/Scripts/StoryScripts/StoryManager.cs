@@ -316,8 +316,7 @@ public class StoryManager : MonoBehaviour
             //Check for action
             if (lines[currentStoryLineIndex].action.Length > 1)
             {
-                List<string> separatedActions = lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList();
-                listOfActions.AddRange(separatedActions);
+                listOfActions.AddRange(lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList());
             }
 
             StartCoroutine(TypeText(lines[currentStoryLineIndex].actor, lines[currentStoryLineIndex].emotion, lines[currentStoryLineIndex].text));
@@ -412,8 +411,7 @@ public class StoryManager : MonoBehaviour
             //Check for action
             if (question.action.Length > 1)
             {
-                List<string> separatedActions = question.action.Split(new char[] { '#' }).ToList();
-                listOfActions.AddRange(separatedActions);
+                listOfActions.AddRange(question.action.Split(new char[] { '#' }).ToList());
             }
 
             StartCoroutine(TypeText(question.actor, question.emotion, question.text));
@@ -526,8 +524,7 @@ public class StoryManager : MonoBehaviour
         //Check for action
         if (lines[currentStoryLineIndex].action.Length > 1)
         {
-            List<string> separatedActions = lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList();
-            listOfActions.AddRange(separatedActions);
+            listOfActions.AddRange(lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList());
         }
 
         StartCoroutine(TypeText(lines[currentStoryLineIndex].actor, lines[currentStoryLineIndex].emotion, lines[currentStoryLineIndex].text));
@@ -1431,8 +1428,7 @@ public class StoryManager : MonoBehaviour
         //Check for action
         if (storyLineItem.lines[currentStoryLineIndex].action.Length > 1)
         {
-            List<string> separatedActions = storyLineItem.lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList();
-            listOfActions.AddRange(separatedActions);
+            listOfActions.AddRange(storyLineItem.lines[currentStoryLineIndex].action.Split(new char[] { '#' }).ToList());
         }
 
         StartCoroutine(TypeText(storyLineItem.lines[currentStoryLineIndex].actor, storyLineItem.lines[currentStoryLineIndex].emotion, storyLineItem.lines[currentStoryLineIndex].text));
