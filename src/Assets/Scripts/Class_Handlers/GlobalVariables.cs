@@ -468,61 +468,61 @@ public class GlobalVariables : MonoBehaviour
 			}
 		}
 
-		basicPointsValue = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/basicpoints")).Attributes["value"].Value);
+		basicPointsValue = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/basicpoints").Attributes["value"].Value);
 
 		numberOfOfferedObjectsForSearching =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/objectsofferedininterface")).Attributes["value"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/objectsofferedininterface").Attributes["value"].Value);
 
 		numberOfOfferedObjectsForSearching2 =
-			   int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/picturesobjectsofferedininterface")).Attributes["value"].Value);
+			   int.Parse(xmldoc.SelectSingleNode("levelstarspoints/picturesobjectsofferedininterface").Attributes["value"].Value);
 
 		numberOfOfferedObjectsForSearching3 =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/scenepartsobjectsofferedininterface")).Attributes["value"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/scenepartsobjectsofferedininterface").Attributes["value"].Value);
 
 		hintCountDownTime =
-			float.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/hintbuttonanimationtime")).Attributes["value"].Value);
+			float.Parse(xmldoc.SelectSingleNode("levelstarspoints/hintbuttonanimationtime").Attributes["value"].Value);
 
 		timeAttackModeTime =
-			float.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/timeattacktime")).Attributes["value"].Value);
+			float.Parse(xmldoc.SelectSingleNode("levelstarspoints/timeattacktime").Attributes["value"].Value);
 
-		hintCost = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/hintcost")).Attributes["value"].Value);
+		hintCost = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/hintcost").Attributes["value"].Value);
 
-		maxBonusMultiplier = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/maxbonusmultiplier")).Attributes["value"].Value);
+		maxBonusMultiplier = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/maxbonusmultiplier").Attributes["value"].Value);
 
-		bonusTime = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/bonustimeduration")).Attributes["value"].Value);
+		bonusTime = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/bonustimeduration").Attributes["value"].Value);
 
-		coinsForWatchedVideo = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/coinsforwatchedvideo")).Attributes["value"].Value);
-		coinsForFacebookPageLike = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/coinsforfacebooklike")).Attributes["value"].Value);
+		coinsForWatchedVideo = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/coinsforwatchedvideo").Attributes["value"].Value);
+		coinsForFacebookPageLike = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/coinsforfacebooklike").Attributes["value"].Value);
 
 		mainCharacterName = xmldoc.SelectSingleNode("levelstarspoints/maincharactername").InnerText;
 
 		fillStarPrices[0] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins")).Attributes["star1"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins").Attributes["star1"].Value);
 
 		fillStarPrices[1] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins")).Attributes["star2"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins").Attributes["star2"].Value);
 
 		fillStarPrices[2] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins")).Attributes["star3"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins").Attributes["star3"].Value);
 
 		fillStarPrices[3] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins")).Attributes["star4"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins").Attributes["star4"].Value);
 
 		fillStarPrices[4] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins")).Attributes["star5"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/fillstarcoins").Attributes["star5"].Value);
 
 		coinsInappValues[0] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/inapps")).Attributes["small"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/inapps").Attributes["small"].Value);
 		coinsInappValues[1] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/inapps")).Attributes["medium"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/inapps").Attributes["medium"].Value);
 		coinsInappValues[2] =
-			int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/inapps")).Attributes["large"].Value);
+			int.Parse(xmldoc.SelectSingleNode("levelstarspoints/inapps").Attributes["large"].Value);
 
 		hasInapps =
-			bool.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/inapps")).Attributes["hasInapps"].Value);
+			bool.Parse(xmldoc.SelectSingleNode("levelstarspoints/inapps").Attributes["hasInapps"].Value);
 
 		string[] hiddenObjectsByDifficultyStr =
-			((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/hiddenobjectnumberbydifficulty")).Attributes["value"].Value.Split(',');
+			xmldoc.SelectSingleNode("levelstarspoints/hiddenobjectnumberbydifficulty").Attributes["value"].Value.Split(',');
 
 		for (int i = 0; i < hiddenObjectsByDifficulty.Length; i++)
 		{
@@ -531,7 +531,7 @@ public class GlobalVariables : MonoBehaviour
 
 		if (!PlayerPrefs.HasKey("Coins"))
 		{
-			coins = int.Parse(((XmlNode)xmldoc.SelectSingleNode("levelstarspoints/startcoinsnumber")).Attributes["value"].Value);
+			coins = int.Parse(xmldoc.SelectSingleNode("levelstarspoints/startcoinsnumber").Attributes["value"].Value);
 			PlayerPrefs.SetInt("Coins", coins);
 			PlayerPrefs.Save();
 		}
@@ -563,7 +563,7 @@ public class GlobalVariables : MonoBehaviour
 
 		foreach (XmlNode node in nodes)
 		{
-			split = ((XmlNode)node.Attributes["types"]).Value.Split(',');
+			split = node.Attributes["types"].Value.Split(',');
 			levelTypes[worldIndex] = new List<int>();
 			levelFlipes[worldIndex] = new List<int>();
 			levelLocations[worldIndex] = new List<int>();
@@ -707,7 +707,7 @@ public class GlobalVariables : MonoBehaviour
 				}
 			}
 
-			worldRequirements[worldIndex] = int.Parse(((XmlNode)node.Attributes["starsrequirement"]).Value);
+			worldRequirements[worldIndex] = int.Parse(node.Attributes["starsrequirement"].Value);
 
 			worldIndex++;
 		}
