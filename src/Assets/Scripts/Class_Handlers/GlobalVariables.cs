@@ -556,8 +556,8 @@ public class GlobalVariables : MonoBehaviour
 		string[] split;
 		string[] splitValues;
 
-		char[] chr = new char[] { '#' };
-		char[] chr2 = new char[] { ',' };
+		char[] hashSeparator = new char[] { '#' };
+		char[] commaSeparator = new char[] { ',' };
 
 		int worldIndexToUnlock = -1;
 
@@ -574,7 +574,7 @@ public class GlobalVariables : MonoBehaviour
 
 			for (int j = 0; j < split.Length; j++)
 			{
-				splitValues = split[j].Split(chr);
+				splitValues = split[j].Split(hashSeparator);
 				levelTypes[worldIndex].Add(int.Parse(splitValues[0]));
 				levelFlipes[worldIndex].Add(int.Parse(splitValues[4]));
 				if (splitValues[1].Split('!').Length > 1)
@@ -664,11 +664,11 @@ public class GlobalVariables : MonoBehaviour
 			else
 			{
 				string str = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString());
-				string[] strSplit = str.Split(chr);
+				string[] strSplit = str.Split(hashSeparator);
 
 				for (int i = 0; i < strSplit.Length; i++)
 				{
-					string[] strInnerSplit = strSplit[i].Split(chr2);
+					string[] strInnerSplit = strSplit[i].Split(commaSeparator);
 
 					levelPoints[worldIndex].Add(int.Parse(strInnerSplit[0]));
 					levelStars[worldIndex].Add(int.Parse(strInnerSplit[1]));
