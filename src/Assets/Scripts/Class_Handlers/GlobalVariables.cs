@@ -663,8 +663,7 @@ public class GlobalVariables : MonoBehaviour
 			}
 			else
 			{
-				string str = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString());
-				string[] strSplit = str.Split(hashSeparator);
+				string[] strSplit = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString()).Split(hashSeparator);
 
 				for (int i = 0; i < strSplit.Length; i++)
 				{
