@@ -663,18 +663,18 @@ public class GlobalVariables : MonoBehaviour
 			}
 			else
 			{
-				string[] strSplit = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString()).Split(hashSeparator);
+				string[] levelEntries = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString()).Split(hashSeparator);
 
-				for (int i = 0; i < strSplit.Length; i++)
+				for (int i = 0; i < levelEntries.Length; i++)
 				{
-					string[] strInnerSplit = strSplit[i].Split(commaSeparator);
+					string[] pointsAndStars = levelEntries[i].Split(commaSeparator);
 
-					levelPoints[worldIndex].Add(int.Parse(strInnerSplit[0]));
-					levelStars[worldIndex].Add(int.Parse(strInnerSplit[1]));
+					levelPoints[worldIndex].Add(int.Parse(pointsAndStars[0]));
+					levelStars[worldIndex].Add(int.Parse(pointsAndStars[1]));
 
-					if (int.Parse(strInnerSplit[1]) > 0 && levelTypes[worldIndex][i] != 10)
+					if (int.Parse(pointsAndStars[1]) > 0 && levelTypes[worldIndex][i] != 10)
 					{
-						starsNumber += int.Parse(strInnerSplit[1]);
+						starsNumber += int.Parse(pointsAndStars[1]);
 					}
 				}
 
@@ -682,7 +682,7 @@ public class GlobalVariables : MonoBehaviour
 				{
 					string strFromPref = PlayerPrefs.GetString("StarsPoints_World" + worldIndex.ToString());
 					string strDifficultyFromPref = PlayerPrefs.GetString("Difficulties_World" + worldIndex.ToString());
-					int count = levelTypes[worldIndex].Count - strSplit.Length;
+					int count = levelTypes[worldIndex].Count - levelEntries.Length;
 					for (int i = 0; i < count; i++)
 					{
 						levelPoints[worldIndex].Add(0);
