@@ -363,9 +363,9 @@ public class GlobalVariables : MonoBehaviour
 		}
 		else
 		{
-			List<string> ims = PlayerPrefs.GetString("CompletedXMLs").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+			List<string> savedCompletedXMLs = PlayerPrefs.GetString("CompletedXMLs").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			completedStoryXMLs = new List<string>();
-			completedStoryXMLs.AddRange(ims);
+			completedStoryXMLs.AddRange(savedCompletedXMLs);
 		}
 
 		SetPlacementIDFromNative();
