@@ -69,7 +69,7 @@ public class FakeLoading : MonoBehaviour
         {
             CancelInvoke("DisableFakeLoadingPopup");
             transform.GetChild(0).gameObject.SetActive(true);
-            Invoke("DisableFakeLoadingPopup", (float)fakeLoadingRemovalTimer);
+            Invoke("DisableFakeLoadingPopup", fakeLoadingRemovalTimer);
             ZenvirixCMS.Instance.CMSLoadingStarted();
         }
     }
