@@ -43,10 +43,7 @@ public class FakeLoading : MonoBehaviour
         if (popupPosition.z != Camera.main.transform.position.z + 1f)
         {
             Transform firstChild = transform.GetChild(0).GetChild(0);
-            float x = 0f;
-            float y = 0f;
-            Vector3 cameraPosition = Camera.main.transform.position;
-            Vector3 newPosition = new Vector3(x, y, cameraPosition.z + 1f);
+            Vector3 newPosition = new Vector3(0f, 0f, Camera.main.transform.position.z + 1f);
             transform.GetChild(0).GetChild(1).position = newPosition;
             firstChild.position = newPosition;
         }
