@@ -160,8 +160,7 @@ public class ScrollRectSnapController : MonoBehaviour {
 
         if (GetComponent<GridLayoutGroup>().cellSize == Vector2.zero)
         {
-            Vector2 tempCellSize = new Vector2(cellSizeX, cellSizeY);
-            GetComponent<GridLayoutGroup>().cellSize = tempCellSize;
+            GetComponent<GridLayoutGroup>().cellSize = new Vector2(cellSizeX, cellSizeY);
         }
         else
         {
@@ -176,8 +175,7 @@ public class ScrollRectSnapController : MonoBehaviour {
 
             if (GetComponent<GridLayoutGroup>().spacing == Vector2.zero)
             {
-                Vector2 tempSpacing = new Vector2(spacing, 0);
-                GetComponent<GridLayoutGroup>().spacing = tempSpacing;
+                GetComponent<GridLayoutGroup>().spacing = new Vector2(spacing, 0);
             }
             else
             {
@@ -200,8 +198,7 @@ public class ScrollRectSnapController : MonoBehaviour {
 
             if (GetComponent<GridLayoutGroup>().spacing == Vector2.zero)
             {
-                Vector2 tempSpacing = new Vector2(0, spacing);
-                GetComponent<GridLayoutGroup>().spacing = tempSpacing;
+                GetComponent<GridLayoutGroup>().spacing = new Vector2(0, spacing);
             }
             else
             {
