@@ -199,13 +199,13 @@ public class CameraZoom_Tut : MonoBehaviour
         if (Input.touchCount == 2)
         {
             TutorialManager.isZooming = true;
-            Touch gesture = Input.GetTouch(0);
-            Touch gesture2 = Input.GetTouch(1);
+            Touch touchZero = Input.GetTouch(0);
+            Touch touchOne = Input.GetTouch(1);
            
-                Vector2 prevDist = (gesture.position - gesture.deltaPosition) - (gesture2.position - gesture2.deltaPosition);
+                Vector2 prevDist = (touchZero.position - touchZero.deltaPosition) - (touchOne.position - touchOne.deltaPosition);
                 float deltaPrevDist = prevDist.magnitude;
             
-                Vector2 currentDist = gesture.position - gesture2.position;
+                Vector2 currentDist = touchZero.position - touchOne.position;
                 float deltaCurDist = currentDist.magnitude;
 
 
@@ -240,7 +240,7 @@ public class CameraZoom_Tut : MonoBehaviour
                 if (!isMidPointCalculated)
                 {
                     isMidPointCalculated = true;
-                    this.midPoint = new Vector2((gesture.position.x + ((gesture2.position.x - gesture.position.x) / 2)), (gesture.position.y + ((gesture2.position.y - gesture.position.y) / 2)));
+                    this.midPoint = new Vector2((touchZero.position.x + ((touchOne.position.x - touchZero.position.x) / 2)), (touchZero.position.y + ((touchOne.position.y - touchZero.position.y) / 2)));
                     midPoint = linkedCamera.ScreenToWorldPoint(midPoint);
                 }
 
