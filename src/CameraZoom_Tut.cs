@@ -431,11 +431,11 @@ public class CameraZoom_Tut : MonoBehaviour
         {
             elapsedTime += Time.deltaTime;
 
-            float newZoomFactor = Mathf.Lerp(linkedCamera.orthographicSize, maxCameraSize, elapsedTime / totalTime);
+            float orthoSize = Mathf.Lerp(linkedCamera.orthographicSize, maxCameraSize, elapsedTime / totalTime);
 
             if (linkedCamera.orthographicSize < maxCameraSize)
             {
-                linkedCamera.orthographicSize = newZoomFactor;
+                linkedCamera.orthographicSize = orthoSize;
 
                 float height = linkedCamera.orthographicSize;
                 float width = height * Screen.width / Screen.height;
@@ -465,11 +465,11 @@ public class CameraZoom_Tut : MonoBehaviour
         {
             elapsedTime += Time.deltaTime;
 
-            float newZoomFactor = Mathf.Lerp(linkedCamera.orthographicSize, minCameraSize, elapsedTime / totalTime);
+            float orthoSize = Mathf.Lerp(linkedCamera.orthographicSize, minCameraSize, elapsedTime / totalTime);
 
             if (linkedCamera.orthographicSize > minCameraSize)
             {
-                linkedCamera.orthographicSize = newZoomFactor;
+                linkedCamera.orthographicSize = orthoSize;
 
                 float height = linkedCamera.orthographicSize;
                 float width = height * Screen.width / Screen.height;
