@@ -109,7 +109,7 @@ public class CameraZoom_Tut : MonoBehaviour
     private void MoveFunction()
     {
        
-        if (Input.touchCount == 1 && linkedCamera.orthographicSize < 5f && TutorialManager.isZooming == false)
+        if (Input.touchCount == 1 && linkedCamera.orthographicSize < maxCameraSize && TutorialManager.isZooming == false)
         {
             Touch touch = Input.GetTouch(0);
 
