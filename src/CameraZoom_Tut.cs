@@ -115,7 +115,7 @@ public class CameraZoom_Tut : MonoBehaviour
 
             if (touch.phase == TouchPhase.Began)
             {
-                realPosition = (Vector2)this.linkedCamera.transform.position;
+                realPosition = this.linkedCamera.transform.position;
                 firstPressPos = Input.GetTouch(0).position;
                 
             }
@@ -129,7 +129,7 @@ public class CameraZoom_Tut : MonoBehaviour
                 TutorialManager.isMovingZoomedImage = true;
                 
                 // Now move the camera based on the distance
-                touchDeltaPosition = (Vector2)linkedCamera.ScreenToWorldPoint(firstPressPos) - (Vector2)linkedCamera.ScreenToWorldPoint(secondPressPos);
+                touchDeltaPosition = linkedCamera.ScreenToWorldPoint(firstPressPos) - linkedCamera.ScreenToWorldPoint(secondPressPos);
                 this.linkedCamera.transform.position += new Vector3(touchDeltaPosition.x, touchDeltaPosition.y, 0);
                 this.realPosition -= new Vector2(touchDeltaPosition.x, touchDeltaPosition.y);
 
