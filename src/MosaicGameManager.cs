@@ -177,9 +177,7 @@ public class MosaicGameManager : MonoBehaviour
                 randomIndex2 = UnityEngine.Random.Range(0, mosaicParts.Count);
             }
 
-            var element1 = mosaicParts[randomIndex1];
-            var element2 = mosaicParts[randomIndex2];
-            SwapElements(element1, element2);
+            SwapElements(mosaicParts[randomIndex1], mosaicParts[randomIndex2]);
             yield return new WaitForSeconds(2f / mixNumber);
         }
 
