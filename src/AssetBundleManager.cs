@@ -118,13 +118,13 @@ public class AssetBundleManager : MonoBehaviour
 			{
 			}
 			
-			var gameObjects = xmlResults.Elements();
+			var elements = xmlResults.Elements();
 			
-			var gameObjectsCount = gameObjects.Count();
+			var elementsCount = elements.Count();
 			
-			if (gameObjectsCount > 0 && gameObjects.ElementAt(0).Name.ToString().Equals("path"))
+			if (elementsCount > 0 && elements.ElementAt(0).Name.ToString().Equals("path"))
 			{
-				serverPath = gameObjects.ElementAt(0).Value;
+				serverPath = elements.ElementAt(0).Value;
 				
 				serverPath += "Android/" + GlobalVariables.applicationID + "/";
 				
