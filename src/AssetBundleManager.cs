@@ -311,7 +311,7 @@ public class AssetBundleManager : MonoBehaviour
             yield return null;
 		}
 
-        float realtimeSinceStartup = Time.realtimeSinceStartup;
+        float downloadStartTime = Time.realtimeSinceStartup;
 		
         if (loadedAssetBundle != null)
 		{
@@ -330,7 +330,7 @@ public class AssetBundleManager : MonoBehaviour
 		bool loaderError = false;
 		
 		//start time count 
-        realtimeSinceStartup = Time.realtimeSinceStartup;
+        downloadStartTime = Time.realtimeSinceStartup;
 		
 		while (!loader.isDone && !loaderError)
 		{
@@ -343,7 +343,7 @@ public class AssetBundleManager : MonoBehaviour
             }
 			
 			//Timeout is 10 seconds and progress is less than 0.1 
-            if (((Time.realtimeSinceStartup - realtimeSinceStartup) > 10) && (downloadingProgress < 0.1f))
+            if (((Time.realtimeSinceStartup - downloadStartTime) > 10) && (downloadingProgress < 0.1f))
 			{
 				if (SceneManager.GetActiveScene().name == "MainMenu")
 				{
@@ -495,19 +495,19 @@ public class AssetBundleManager : MonoBehaviour
 		downloadingProgress = 0;
 		
 		//for the timeout condition
-		float realtimeSinceStartup = Time.realtimeSinceStartup;
+		float downloadStartTime = Time.realtimeSinceStartup;
 
 		loaderDownloadOnly = WWW.LoadFromCacheOrDownload(BundleURLinAdvance, versionToCheck);
 
 		//start time count (again)
-		realtimeSinceStartup = Time.realtimeSinceStartup;
+		downloadStartTime = Time.realtimeSinceStartup;
 		
 		while (!loaderDownloadOnly.isDone)
 		{
             downloadingProgress = loaderDownloadOnly.progress;
 
 			//stop when the time interval is > 10 and downloadingProgress is too low
-			if (((Time.realtimeSinceStartup - realtimeSinceStartup) > 10) && (downloadingProgress < 0.1f))
+			if (((Time.realtimeSinceStartup - downloadStartTime) > 10) && (downloadingProgress < 0.1f))
 			{
 				loaderDownloadOnly.Dispose();
 				yield break;
