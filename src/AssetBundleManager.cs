@@ -467,9 +467,8 @@ public class AssetBundleManager : MonoBehaviour
     }
     public void LoadScene()
     {
-        string[] scenePath = loadedAssetBundle.GetAllScenePaths();
-        sceneNameToLoad = Path.GetFileNameWithoutExtension(scenePath[0]);
-		AsyncOperation async = Application.LoadLevelAsync(sceneNameToLoad);
+        sceneNameToLoad = Path.GetFileNameWithoutExtension(loadedAssetBundle.GetAllScenePaths()[0]);
+		Application.LoadLevelAsync(sceneNameToLoad);
     }
 	
 	
