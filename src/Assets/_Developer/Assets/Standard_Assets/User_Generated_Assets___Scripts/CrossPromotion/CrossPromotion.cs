@@ -153,9 +153,9 @@ public class CrossPromotion : MonoBehaviour
                 int applicationsCount = 0;
                 for (int c = 0; c < xnl.Count; c++)
                 {
-                    XmlNode xnf2 = xnl[c];
+                    XmlNode xnf = xnl[c];
                     CrossPromotionData cpd = new CrossPromotionData();
-                    cpd.link = xnf2.SelectSingleNode("link_android").InnerText;
+                    cpd.link = xnf.SelectSingleNode("link_android").InnerText;
                     string[] linkSplit = cpd.link.Split('?');
                     string appId = linkSplit[1].Substring(3);
 
