@@ -294,11 +294,11 @@ public class CrossPromotion : MonoBehaviour
 
                 XmlNodeList list = xnf.SelectNodes("gameTitle/language");
 
-                for (int child = 0; child < list.Count; child++)
+                for (int j = 0; j < list.Count; j++)
                 {
-                    XmlNode child2 = list[child];
-                    cpData.appNameTranslations.Add(child2.Attributes["id"].Value, child2.InnerText);
-                    cpcData.appNameTranslations.Add(child2.Attributes["id"].Value, child2.InnerText);
+                    XmlNode xn = list[j];
+                    cpData.appNameTranslations.Add(xn.Attributes["id"].Value, xn.InnerText);
+                    cpcData.appNameTranslations.Add(xn.Attributes["id"].Value, xn.InnerText);
                 }
                 
                 if (crossPromotionData.Count < numberOfApplications)
@@ -416,11 +416,11 @@ public class CrossPromotion : MonoBehaviour
                 
                 XmlNodeList list = xnf.SelectNodes("gameTitle/language");
                 
-                for (int child = 0; child < list.Count; child++)
+                for (int j = 0; j < list.Count; j++)
                 {
-                    XmlNode child2 = list[child];
-                    cpData.appNameTranslations.Add(child2.Attributes["id"].Value, child2.InnerText);
-                    cpcData.appNameTranslations.Add(child2.Attributes["id"].Value, child2.InnerText);
+                    XmlNode xn = list[j];
+                    cpData.appNameTranslations.Add(xn.Attributes["id"].Value, xn.InnerText);
+                    cpcData.appNameTranslations.Add(xn.Attributes["id"].Value, xn.InnerText);
                 }
                 
                 if (crossPromotionData.Count < numberOfApplications)
