@@ -3,7 +3,7 @@ namespace GoogleMobileAds.Api
 {
 	public class MobileAds
 	{
-		public static string InitializedAppId;
+		internal static string InitializedAppId;	// for the tests: the real MobileAds has no such member
 
 		public static void Initialize(string appId)
 		{
