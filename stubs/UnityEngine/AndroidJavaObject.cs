@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's AndroidJavaObject (Unity engine, Android bridge): Call/Call<T>/GetStatic<T> are passed
-// to the Java-side stand-in (AndroidActivity); other Java objects answer nothing (default values), never throw.
+// Stand-in for UnityEngine's AndroidJavaObject (Unity engine, Android bridge): Call/Call<T> are passed to the
+// Java-side stand-in (AndroidActivity), GetStatic<T> to the class (AndroidJavaClass); other Java objects answer
+// nothing (default values), never throw.
 using System;
 
 namespace UnityEngine
