@@ -232,7 +232,7 @@ public partial class GameplayManager : MonoBehaviour {
 	}
 
 	public void DoubleCoinsButtonClicked(){
-		ZenvirixCMS.Instance.ShowVideoReward(int.Parse("9"));
+		ZenvirixCMS.Instance.ShowVideoReward(int.Parse(ZenvirixCMS.doubleCoinsVideoReward));
 	}
 	#region General
 

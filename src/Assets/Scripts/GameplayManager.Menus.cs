@@ -109,7 +109,7 @@ public partial class GameplayManager : MonoBehaviour {
 	
 	public void WatchVideoForFreeHint(){
 		if(!GlobalVariables.isAmazon){
-			ZenvirixCMS.Instance.IsVideoRewardAvailable(int.Parse("6"));
+			ZenvirixCMS.Instance.IsVideoRewardAvailable(int.Parse(ZenvirixCMS.coinsVideoReward));
 		}
 		SoundManager.Instance.Play_ButtonClick();
 	}
