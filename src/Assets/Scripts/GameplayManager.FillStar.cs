@@ -64,7 +64,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel];
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -77,7 +77,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel];
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -90,7 +90,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel];
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -103,7 +103,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel];
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -116,7 +116,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel];
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -163,7 +163,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel1 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -177,7 +177,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1]);
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel2 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -191,7 +191,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1]);
+					LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel3 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -205,7 +205,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1]);
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel4 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}
@@ -219,7 +219,7 @@ public partial class GameplayManager : MonoBehaviour {
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				step = ((GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1] - pointsAlreadyCollectedForNextStar) / 60 * stepSpeed);
 				while (GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1] >= pointsAlreadyCollectedForNextStar) {
-					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (float)(GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1]);
+					LevelControler.Instance.levelFinishedStars [starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / (GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel] - GlobalVariables.starValuesLevel5 [starsCollectedForThisLevel-1]);
 					pointsAlreadyCollectedForNextStar += step;
 					yield return new WaitForSeconds(Time.deltaTime);
 				}

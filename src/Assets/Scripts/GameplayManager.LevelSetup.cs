@@ -273,7 +273,7 @@ public partial class GameplayManager : MonoBehaviour
 			//is make different images of scene which are used to create scene parts)
 			//For each scene part, we set size and position of image of part of the scene which will be rendered on raw image
 			for(int i = 0; i < hiddenObjectsNumber; i++){
-				GameObject objectInstantiated = Instantiate(LevelControler.Instance.scenePartPrefab,Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject objectInstantiated = Instantiate(LevelControler.Instance.scenePartPrefab,Vector3.zero, Quaternion.identity);
 				objectInstantiated.transform.parent = hiddenObjectsHolder.transform;
 				objectInstantiated.transform.localScale = Vector3.one;
 				objectInstantiated.transform.localPosition = Vector3.zero;
@@ -571,7 +571,7 @@ public partial class GameplayManager : MonoBehaviour
 			if(gameMode != 7){
 				while(j < numberOfOfferedObjectsForSearching){ //This is going to run until all objects are instantiated in bottom holder
 					int randObj = UnityEngine.Random.Range(0,remainingHiddenObjectsList.Count);
-					GameObject objectInstantiated = Instantiate(LevelControler.Instance.hiddenObjectInterfacePrefab,Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation) as GameObject;
+					GameObject objectInstantiated = Instantiate(LevelControler.Instance.hiddenObjectInterfacePrefab,Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation);
 					objectInstantiated.transform.SetParent(LevelControler.Instance.hiddenObjectsHolderInterface);
 					objectInstantiated.transform.localScale = Vector3.one;
 
@@ -663,7 +663,7 @@ public partial class GameplayManager : MonoBehaviour
 			for(int i = 0; i < numberOfOfferedObjectsForSearching; i++){
 				int randObj = UnityEngine.Random.Range(0,remainingHiddenObjectsList.Count); //Getting random object
 
-				GameObject objectInstantiated = Instantiate(LevelControler.Instance.hiddenObjectInterfacePrefab,Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation) as GameObject;
+				GameObject objectInstantiated = Instantiate(LevelControler.Instance.hiddenObjectInterfacePrefab,Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation);
 				objectInstantiated.transform.SetParent(LevelControler.Instance.hiddenObjectsHolderInterface); 
 				objectInstantiated.transform.localScale = Vector3.one;
 				

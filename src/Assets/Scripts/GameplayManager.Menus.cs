@@ -350,19 +350,19 @@ public partial class GameplayManager : MonoBehaviour {
 		if(GlobalVariables.gameMode == GlobalVariables.storyMode){
 			auxPoints *= 3;
 			if(auxPoints > 1000000){
-				text += ((int)auxPoints/1000000).ToString()+" ";
-				text += ((int)(auxPoints%1000000)/1000).ToString("000") + " 000";
+				text += (auxPoints/1000000).ToString()+" ";
+				text += (auxPoints%1000000/1000).ToString("000") + " 000";
 			}else if(auxPoints > 1000){
-				text += ((int)auxPoints/1000).ToString() + " 000";
+				text += (auxPoints/1000).ToString() + " 000";
 			}else if(basicPointsValue*3 < 1000){
 				text += (auxPoints).ToString();
 			}
 		}else{
 			if(auxPoints > 1000000){
-				text += ((int)auxPoints/1000000).ToString()+" ";
-				text += ((int)(auxPoints%1000000)/1000).ToString("000") + " 000";
+				text += (auxPoints/1000000).ToString()+" ";
+				text += (auxPoints%1000000/1000).ToString("000") + " 000";
 			}else if(auxPoints >= 1000){
-				text += ((int)auxPoints/1000).ToString() + " 000";
+				text += (auxPoints/1000).ToString() + " 000";
 			}else if(points < 1000){
 				text += (auxPoints).ToString();
 			}

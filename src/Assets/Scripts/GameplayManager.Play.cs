@@ -13,7 +13,7 @@ public partial class GameplayManager : MonoBehaviour
 {
     public static Vector2 GetAspectRatio(int x, int y)
     {
-        float f = (float)x / (float)y;
+        float f = (float)x / y;
         int mul = 0;
         while (true)
         {

@@ -71,7 +71,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel2[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel2[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -90,7 +90,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel3[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel3[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -109,7 +109,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel4[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel4[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -128,7 +128,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel5[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel5[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -147,7 +147,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel1[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel1[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -204,7 +204,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel1[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel1[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -224,7 +224,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel2[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel2[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -244,7 +244,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel3[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel3[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -264,7 +264,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel4[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel4[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
@@ -284,7 +284,7 @@ public partial class GameplayManager : MonoBehaviour {
                 speed = ((GlobalVariables.starValuesLevel5[loopIndex] - levelPoints) / 60) * stepSpeed;
                 while (GlobalVariables.starValuesLevel5[loopIndex] >= levelPoints)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = (float)levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
+                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
                     levelPoints += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
