@@ -277,8 +277,7 @@ public partial class GameplayManager : MonoBehaviour {
 		if (difficulty < 2) {
 			difficulty++;
 			difficultiesByLevels [GlobalVariables.selectedLevel] = difficulty.ToString();
-			string str = string.Join (",", difficultiesByLevels);
-			PlayerPrefs.SetString ("Difficulties_World"+ GlobalVariables.selectedWorld.ToString(), str);
+			PlayerPrefs.SetString ("Difficulties_World"+ GlobalVariables.selectedWorld.ToString(), string.Join (",", difficultiesByLevels));
 		}
 	}
 	#endregion

@@ -50,8 +50,7 @@ public partial class GameplayManager : MonoBehaviour {
 				}else{
 					LevelControler.Instance.hitGraphicsPool[i].GetComponent<ObjectHitHolderInterface>().SetXText(string.Empty);
 				}
-				string pointsString = FormatPointsText(basicPointsValue);
-				LevelControler.Instance.hitGraphicsPool[i].GetComponent<ObjectHitHolderInterface>().SetPointsNumberText(pointsString);
+				LevelControler.Instance.hitGraphicsPool[i].GetComponent<ObjectHitHolderInterface>().SetPointsNumberText(FormatPointsText(basicPointsValue));
 				if(gameMode!=7){
 				
 				if((position.x>=4f&&position.y>=0f)||(position.x>=0&&position.y>=(9f/2.16f))){

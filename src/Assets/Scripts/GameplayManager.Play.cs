@@ -69,8 +69,7 @@ public partial class GameplayManager : MonoBehaviour
         if(LevelControler.Instance.timeAttackTimerHolder != null)
             LevelControler.Instance.timeAttackTimerHolder.gameObject.SetActive(false);
 
-        int temp = 0;
-        GameObject.Find("Canvas/GameplayPanel").GetComponent<Animator>().Play("StoryState",temp,0);
+        GameObject.Find("Canvas/GameplayPanel").GetComponent<Animator>().Play("StoryState",0,0);
     }
 
     /// <summary>

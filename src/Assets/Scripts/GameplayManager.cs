@@ -121,8 +121,7 @@ public partial class GameplayManager : MonoBehaviour
     {
         if (GlobalVariables.locationIndex >= AssetBundleManager.minNumberForAssetBundles || GlobalVariables.locationIndex == 0) {
             if (GlobalVariables.locationIndex != 0) {
-                var sceneHolder = AssetBundleManager.Instance.loadedAssetBundle.LoadAsset("SceneHolder.prefab") as GameObject;
-                sceneHolderObject = Instantiate(sceneHolder);
+                sceneHolderObject = Instantiate(AssetBundleManager.Instance.loadedAssetBundle.LoadAsset("SceneHolder.prefab") as GameObject);
                 sceneHolderObject.name = "SceneHolder";
                 if (GlobalVariables.levelFlipes[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 1) {
                     sceneHolderObject.transform.localScale = new Vector3(-1,1,1);
