@@ -718,15 +718,15 @@ public partial class GameplayManager : MonoBehaviour
     {
         colliderHit.GetComponent<BoxCollider2D>().enabled = false; // disable collider so it wont get activated twice
 
-        int startHintedObjectPosition = 0;
+        int hitObjectIndex = 0;
 
         if (gameMode != 6)
         {
-            startHintedObjectPosition = currentHiddenObjects.IndexOf(colliderHit.transform.parent.parent.GetComponent<ObjectProperties>());
+            hitObjectIndex = currentHiddenObjects.IndexOf(colliderHit.transform.parent.parent.GetComponent<ObjectProperties>());
         }
         else
         {
-            startHintedObjectPosition = currentHiddenObjects.IndexOf(colliderHit.transform.parent.parent.parent.GetComponent<ObjectProperties>());
+            hitObjectIndex = currentHiddenObjects.IndexOf(colliderHit.transform.parent.parent.parent.GetComponent<ObjectProperties>());
         }
 
         // give points according to bonus multiplier
@@ -772,7 +772,7 @@ public partial class GameplayManager : MonoBehaviour
         }
 
         // Reset hint button if hinted one is clicked
-        if (hintedObjectIndex != -1 && hintedObjectIndex == startHintedObjectPosition && gameMode != 4)
+        if (hintedObjectIndex != -1 && hintedObjectIndex == hitObjectIndex && gameMode != 4)
         {
             hintedObjectIndex = -1; // reset the hint index
 
@@ -793,16 +793,16 @@ public partial class GameplayManager : MonoBehaviour
             currentHiddenObjects.Add(remainingHiddenObjectsList[0]); // add an element to list of object which are currently in scene
         }
 
-        RefreshInterfaceOfferedHiddenObjects(currentHiddenObjects[startHintedObjectPosition]);
+        RefreshInterfaceOfferedHiddenObjects(currentHiddenObjects[hitObjectIndex]);
 
         if (remainingHiddenObjectsList.Count > 0)
         {
             remainingHiddenObjectsList.RemoveAt(0); // remove the element speccified if is not empty
         }
-        currentHiddenObjects.RemoveAt(startHintedObjectPosition);
+        currentHiddenObjects.RemoveAt(hitObjectIndex);
 
         // update the hinted object with it's new position
-        if (hintedObjectIndex != -1 && hintedObjectIndex > startHintedObjectPosition)
+        if (hintedObjectIndex != -1 && hintedObjectIndex > hitObjectIndex)
         {
             hintedObjectIndex = currentHiddenObjects.IndexOf(hintedGameObject);
         }
