@@ -13,17 +13,17 @@ public partial class GameplayManager : MonoBehaviour
 {
     public static Vector2 GetAspectRatio(int x, int y)
     {
-        float f = (float)x / y;
-        int mul = 0;
+        float ratio = (float)x / y;
+        int multiplier = 0;
         while (true)
         {
-            mul++;
-            if (Math.Round(f * mul, 2) == Mathf.RoundToInt(f * mul))
+            multiplier++;
+            if (Math.Round(ratio * multiplier, 2) == Mathf.RoundToInt(ratio * multiplier))
             {
                 break;
             }
         }
-        return new Vector2((float)Math.Round(f * mul,2), mul);
+        return new Vector2((float)Math.Round(ratio * multiplier,2), multiplier);
     }
 
     public void DisableNotStoryElements()
