@@ -321,14 +321,14 @@ public partial class GameplayManager : MonoBehaviour
 			Destroy(Camera.main.GetComponent<CameraZoom>());
 
 			//We position both camera sides in the same random way on horizontal axis
-			float rand = UnityEngine.Random.Range(0,halfScreenWidth/2);
+			float cameraOffsetX = UnityEngine.Random.Range(0,halfScreenWidth/2);
 			int randomSide = UnityEngine.Random.Range(0,2);
 			if(randomSide == 0){
-				Camera.main.transform.position = new Vector3(-rand,0,-10);
-				findTheDifferenceCamera.transform.position = new Vector3(-rand,0,-10);
+				Camera.main.transform.position = new Vector3(-cameraOffsetX,0,-10);
+				findTheDifferenceCamera.transform.position = new Vector3(-cameraOffsetX,0,-10);
 			}else{
-				Camera.main.transform.position = new Vector3(rand,0,-10);
-				findTheDifferenceCamera.transform.position = new Vector3(rand,0,-10);
+				Camera.main.transform.position = new Vector3(cameraOffsetX,0,-10);
+				findTheDifferenceCamera.transform.position = new Vector3(cameraOffsetX,0,-10);
 			}
 
 			//Because in this game mode bonus points in this game mode are determined differently, we execute code that needs to be executed
@@ -473,7 +473,7 @@ public partial class GameplayManager : MonoBehaviour
 		if(GlobalVariables.gameMode != 1 && GlobalVariables.gameMode != 8 && GlobalVariables.gameMode != 9 && GlobalVariables.gameMode != 10){
 			
 			//We make a helper integer which counts the chosen objects
-			int j = 0;
+			int chosenObjectsCount = 0;
 
 			//If we are in some other game mode (except for the mentioned ones), we get list of objects which are the same as the previous level
 			//This needs to be done because otherwise, player would play the same level twice if he chooses the last one again
@@ -484,8 +484,8 @@ public partial class GameplayManager : MonoBehaviour
 						for(int i = 0; i < listOfAllHiddenObjects.Length; i++){
 							if(listOfAllHiddenObjects[i].objectName == lastTwoObjects[0] || listOfAllHiddenObjects[i].objectName == lastTwoObjects[1]){
 								remainingHiddenObjectsList.Add(listOfAllHiddenObjects[i]);
-								j++;
-								if(j == 2){
+								chosenObjectsCount++;
+								if(chosenObjectsCount == 2){
 									GlobalVariables.lastTwoObjects = string.Empty;
 									break;
 								}
@@ -502,11 +502,11 @@ public partial class GameplayManager : MonoBehaviour
 			//We fill the rest of objects for list for gameplay (which has objects that will be found)
 			if(gameMode != 7){
 				if(gameMode != 2 && gameMode != 3){
-					while(j < hiddenObjectsNumber){
+					while(chosenObjectsCount < hiddenObjectsNumber){
 						int randObj = UnityEngine.Random.Range(0,listOfAllHiddenObjects.Length);
 						if(!remainingHiddenObjectsList.Contains(listOfAllHiddenObjects[randObj])){
 							remainingHiddenObjectsList.Add(listOfAllHiddenObjects[randObj]);
-							j++;
+							chosenObjectsCount++;
 						}
 					}
 				}else if(gameMode == 2){
@@ -517,11 +517,11 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 
-					while(j < hiddenObjectsNumber){
+					while(chosenObjectsCount < hiddenObjectsNumber){
 						int randObj = UnityEngine.Random.Range(0,listOfObjectsToUse.Count);
 						if(!remainingHiddenObjectsList.Contains(listOfObjectsToUse[randObj])){
 							remainingHiddenObjectsList.Add(listOfObjectsToUse[randObj]);
-							j++;
+							chosenObjectsCount++;
 						}
 					}
 				}else if(gameMode == 3){
@@ -532,11 +532,11 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					
-					while(j < hiddenObjectsNumber){
+					while(chosenObjectsCount < hiddenObjectsNumber){
 						int randObj = UnityEngine.Random.Range(0,listOfObjectsToUse.Count);
 						if(!remainingHiddenObjectsList.Contains(listOfObjectsToUse[randObj])){
 							remainingHiddenObjectsList.Add(listOfObjectsToUse[randObj]);
-							j++;
+							chosenObjectsCount++;
 						}
 					}
 				}
@@ -549,11 +549,11 @@ public partial class GameplayManager : MonoBehaviour
 					}
 				}
 				
-				while(j < hiddenObjectsNumber){
+				while(chosenObjectsCount < hiddenObjectsNumber){
 					int randObj = UnityEngine.Random.Range(0,listOfObjectsToUse.Count);
 					if(!remainingHiddenObjectsList.Contains(listOfObjectsToUse[randObj])){
 						remainingHiddenObjectsList.Add(listOfObjectsToUse[randObj]);
-						j++;
+						chosenObjectsCount++;
 					}
 				}
 			}
@@ -567,9 +567,9 @@ public partial class GameplayManager : MonoBehaviour
 				GlobalVariables.lastTwoObjects = remainingHiddenObjectsList[0].objectName + "," + remainingHiddenObjectsList[1].objectName;
 			}
 
-			j = 0;
+			chosenObjectsCount = 0;
 			if(gameMode != 7){
-				while(j < numberOfOfferedObjectsForSearching){ //This is going to run until all objects are instantiated in bottom holder
+				while(chosenObjectsCount < numberOfOfferedObjectsForSearching){ //This is going to run until all objects are instantiated in bottom holder
 					int randObj = UnityEngine.Random.Range(0,remainingHiddenObjectsList.Count);
 					GameObject objectInstantiated = Instantiate(LevelControler.Instance.hiddenObjectInterfacePrefab,Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation);
 					objectInstantiated.transform.SetParent(LevelControler.Instance.hiddenObjectsHolderInterface);
@@ -625,8 +625,8 @@ public partial class GameplayManager : MonoBehaviour
 						objectInstantiated.GetComponent<HiddenObjectInterface>().SetRawImage(rawImage.GetComponent<RawImage>());
 						break;
 					}
-					j++;
-					if(j == hiddenObjectsNumber)
+					chosenObjectsCount++;
+					if(chosenObjectsCount == hiddenObjectsNumber)
 						break;
 				}
 			//If it is find the difference game mode, we are not going to instantiate anything, because list hiddenObjects are made to check if player has found object which flashes
@@ -636,8 +636,8 @@ public partial class GameplayManager : MonoBehaviour
 					currentHiddenObjects.Add(remainingHiddenObjectsList[i]);
 					remainingHiddenObjectsList[i].transform.FindChild("AnimationHolder/ObjectSprite").GetComponent<Collider2D>().enabled = true;
 
-					int randFloat = UnityEngine.Random.Range(0,2);
-					if(randFloat == 0){
+					int randomSide = UnityEngine.Random.Range(0,2);
+					if(randomSide == 0){
 						SetSpriteRendererLayerForChildObjects(remainingHiddenObjectsList[i].transform.Find("AnimationHolder/ObjectSprite"),9);
 						SetSpriteRendererLayerForChildObjects(remainingHiddenObjectsList[i].transform.Find("AnimationHolder/ParticlesHolder"),9);
 					}else{
