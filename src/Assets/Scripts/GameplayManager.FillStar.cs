@@ -15,10 +15,10 @@ public partial class GameplayManager : MonoBehaviour {
 		GlobalVariables.coins -= starFillPrice;
 		PlayerPrefs.SetInt ("Coins", GlobalVariables.coins);
 		PlayerPrefs.Save ();
-		GameObject coins = LevelControler.Instance.minusCoinsHolder.gameObject;
-		coins.SetActive (true);
-		coins.GetComponent<PlusMinusHolderInterface>().plusMinusTextHolder.text = starFillPrice.ToString();
-		coins.transform.GetChild (0).GetComponent<Animator>().Play ("-Coins", 0, 0);
+		GameObject minusCoinsHolder = LevelControler.Instance.minusCoinsHolder.gameObject;
+		minusCoinsHolder.SetActive (true);
+		minusCoinsHolder.GetComponent<PlusMinusHolderInterface>().plusMinusTextHolder.text = starFillPrice.ToString();
+		minusCoinsHolder.transform.GetChild (0).GetComponent<Animator>().Play ("-Coins", 0, 0);
 		SoundManager.Instance.Play_AddCoins ();
 
 		GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel]++;
@@ -49,9 +49,9 @@ public partial class GameplayManager : MonoBehaviour {
 
 		float step = 1;
 
-		Color stepImageColor = LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color;
-		stepImageColor += new Color(0.2f, 0.2f, 0.2f, 0);
-		LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color = stepImageColor;
+		Color starColor = LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color;
+		starColor += new Color(0.2f, 0.2f, 0.2f, 0);
+		LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color = starColor;
 
 		if(starsCollectedForThisLevel == 0){
 			pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel; 
