@@ -235,9 +235,9 @@ public partial class GameplayManager : MonoBehaviour
         if (menuManager.useSWRRatio) {
             if (menuManager.screenWidthRatio == 16) {
                 
-                foreach (Transform tempTransform in SceneHolder.backgroundHolder.GetComponentsInChildren<Transform>()) {
-                    if (tempTransform.parent == SceneHolder.backgroundHolder.transform) {
-                        tempTransform.position = new Vector3(tempTransform.position.x, tempTransform.position.y+1, tempTransform.position.z);
+                foreach (Transform child in SceneHolder.backgroundHolder.GetComponentsInChildren<Transform>()) {
+                    if (child.parent == SceneHolder.backgroundHolder.transform) {
+                        child.position = new Vector3(child.position.x, child.position.y+1, child.position.z);
                     }
                 }
             }
