@@ -345,26 +345,26 @@ public partial class GameplayManager : MonoBehaviour {
 
 	public string FormatPointsText(int points){
 		string text = string.Empty;
-		int auxPoints = points;
+		int shownPoints = points;
 
 		if(GlobalVariables.gameMode == GlobalVariables.storyMode){
-			auxPoints *= 3;
-			if(auxPoints > 1000000){
-				text += (auxPoints/1000000).ToString()+" ";
-				text += (auxPoints%1000000/1000).ToString("000") + " 000";
-			}else if(auxPoints > 1000){
-				text += (auxPoints/1000).ToString() + " 000";
+			shownPoints *= 3;
+			if(shownPoints > 1000000){
+				text += (shownPoints/1000000).ToString()+" ";
+				text += (shownPoints%1000000/1000).ToString("000") + " 000";
+			}else if(shownPoints > 1000){
+				text += (shownPoints/1000).ToString() + " 000";
 			}else if(basicPointsValue*3 < 1000){
-				text += (auxPoints).ToString();
+				text += (shownPoints).ToString();
 			}
 		}else{
-			if(auxPoints > 1000000){
-				text += (auxPoints/1000000).ToString()+" ";
-				text += (auxPoints%1000000/1000).ToString("000") + " 000";
-			}else if(auxPoints >= 1000){
-				text += (auxPoints/1000).ToString() + " 000";
+			if(shownPoints > 1000000){
+				text += (shownPoints/1000000).ToString()+" ";
+				text += (shownPoints%1000000/1000).ToString("000") + " 000";
+			}else if(shownPoints >= 1000){
+				text += (shownPoints/1000).ToString() + " 000";
 			}else if(points < 1000){
-				text += (auxPoints).ToString();
+				text += (shownPoints).ToString();
 			}
 		}
 
