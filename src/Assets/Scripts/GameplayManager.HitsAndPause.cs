@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public partial class GameplayManager : MonoBehaviour {
 
-	int scoreTemp;	//--score when the multiplier was last worked out
+	int scoreAtLastMultiplier;	//--score when the multiplier was last worked out
 
 	//--the multiplier holds while the bonus bar runs, and is back to 1 once it is empty
 	void CalculateCurrentMultiplier(){
@@ -286,9 +286,9 @@ public partial class GameplayManager : MonoBehaviour {
 		bonusTimerStartTime = Time.time - bonusTime + bonusTimeLeftWhenPaused;
 		StartCoroutine("ShowBonusTimeProgresBar");
 		while (bonusTimerStartTime + bonusTime > Time.time) {
-			if(scoreTemp!=score){
+			if(scoreAtLastMultiplier!=score){
 				CalculateCurrentMultiplier();
-				scoreTemp = score;
+				scoreAtLastMultiplier = score;
 			}
 			LevelControler.Instance.pointsBarHolder.GetComponent<Image> ().fillAmount = (Time.time - bonusTimerStartTime) / bonusTime;
 			yield return null;
