@@ -6,9 +6,9 @@ public partial class GameplayManager : MonoBehaviour {
 
     IEnumerator FillStarProgressBar()
     {
-        float levelPoints = 0f;
-        float levelFinishedStarValue = GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel];
-        int loopIndex = GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel];
+        float pointsAlreadyCollectedForNextStar = 0f;
+        float pointsCollectedForThisLevel = GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel];
+        int starsCollectedForThisLevel = GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel];
         SoundManager.Instance.buttonArriveLevelFinish.pitch = 1.0f;
 
         GlobalVariables.coins -= starFillPrice;
@@ -50,105 +50,105 @@ public partial class GameplayManager : MonoBehaviour {
         }
 
         float speed = 1.0f;
-        Color levelFinishedStarColor = LevelControler.Instance.levelFinishedStars[loopIndex].color;
+        Color levelFinishedStarColor = LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color;
         levelFinishedStarColor = levelFinishedStarColor + new Color(0.2f, 0.2f, 0.2f, 0.0f);
-        LevelControler.Instance.levelFinishedStars[loopIndex].color = levelFinishedStarColor;
+        LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].color = levelFinishedStarColor;
 
-        if (loopIndex == 0)
+        if (starsCollectedForThisLevel == 0)
         {
-            levelPoints = levelFinishedStarValue;
+            pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel;
 
             if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 1)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel2[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel2[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel2[loopIndex + 1] - GlobalVariables.starValuesLevel2[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel2[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel2[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel2[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel2[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel2[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel2[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel2[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 2)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel3[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel3[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel3[loopIndex + 1] - GlobalVariables.starValuesLevel3[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel3[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel3[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel3[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel3[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel3[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel3[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel3[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 3)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel4[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel4[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4[loopIndex + 1] - GlobalVariables.starValuesLevel4[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel4[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel4[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel4[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel4[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel4[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel4[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 4)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel5[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel5[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5[loopIndex + 1] - GlobalVariables.starValuesLevel5[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel5[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel5[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel5[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel5[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel5[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel5[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 0)
             {
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel1[loopIndex];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel1[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel1[loopIndex + 1] - GlobalVariables.starValuesLevel1[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel1[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel1[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel1[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel1[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel1[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel1[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel1[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
@@ -156,7 +156,7 @@ public partial class GameplayManager : MonoBehaviour {
         }
         else
         {
-            if (loopIndex == 4)
+            if (starsCollectedForThisLevel == 4)
             {
                 LevelControler.Instance.pointsToNextStarHolder.SetActive(false);
                 LevelControler.Instance.arrowGameObject.SetActive(false);
@@ -192,107 +192,107 @@ public partial class GameplayManager : MonoBehaviour {
             //rest of stars
             if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 0)
             {
-                levelPoints = levelFinishedStarValue - GlobalVariables.starValuesLevel1[loopIndex - 1];
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel1[loopIndex];
+                pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel - GlobalVariables.starValuesLevel1[starsCollectedForThisLevel - 1];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel1[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel1[loopIndex + 1] - GlobalVariables.starValuesLevel1[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel1[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel1[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel1[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel1[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel1[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel1[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel1[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel1[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 1)
             {
-                levelPoints = levelFinishedStarValue - GlobalVariables.starValuesLevel2[loopIndex - 1];
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel2[loopIndex];
+                pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel - GlobalVariables.starValuesLevel2[starsCollectedForThisLevel - 1];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel2[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel2[loopIndex + 1] - GlobalVariables.starValuesLevel2[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel2[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel2[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel2[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel2[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel2[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel2[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel2[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel2[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 2)
             {
-                levelPoints = levelFinishedStarValue - GlobalVariables.starValuesLevel3[loopIndex - 1];
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel3[loopIndex];
+                pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel - GlobalVariables.starValuesLevel3[starsCollectedForThisLevel - 1];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel3[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel3[loopIndex + 1] - GlobalVariables.starValuesLevel3[loopIndex]); ;
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel3[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel3[starsCollectedForThisLevel]); ;
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel3[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel3[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel3[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel3[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel3[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel3[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 3)
             {
-                levelPoints = levelFinishedStarValue - GlobalVariables.starValuesLevel4[loopIndex - 1];
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel4[loopIndex];
+                pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel - GlobalVariables.starValuesLevel4[starsCollectedForThisLevel - 1];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel4[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4[loopIndex + 1] - GlobalVariables.starValuesLevel4[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel4[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel4[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel4[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel4[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel4[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel4[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel4[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel4[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
             else if (GlobalVariables.levelStarsDifficulty[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 4)
             {
-                levelPoints = levelFinishedStarValue - GlobalVariables.starValuesLevel5[loopIndex - 1];
-                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel5[loopIndex];
+                pointsAlreadyCollectedForNextStar = pointsCollectedForThisLevel - GlobalVariables.starValuesLevel5[starsCollectedForThisLevel - 1];
+                GlobalVariables.levelPoints[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] = GlobalVariables.starValuesLevel5[starsCollectedForThisLevel];
 
                 if (GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] < 5)
                 {
-                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5[loopIndex + 1] - GlobalVariables.starValuesLevel5[loopIndex]);
+                    LevelControler.Instance.pointsLeftForNextStar.text = FormatPointsText(GlobalVariables.starValuesLevel5[starsCollectedForThisLevel + 1] - GlobalVariables.starValuesLevel5[starsCollectedForThisLevel]);
                 }
                 GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs();
 
-                speed = ((GlobalVariables.starValuesLevel5[loopIndex] - levelPoints) / 60) * stepSpeed;
-                while (GlobalVariables.starValuesLevel5[loopIndex] >= levelPoints)
+                speed = ((GlobalVariables.starValuesLevel5[starsCollectedForThisLevel] - pointsAlreadyCollectedForNextStar) / 60) * stepSpeed;
+                while (GlobalVariables.starValuesLevel5[starsCollectedForThisLevel] >= pointsAlreadyCollectedForNextStar)
                 {
-                    LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = levelPoints / GlobalVariables.starValuesLevel5[loopIndex];
-                    levelPoints += speed;
+                    LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = pointsAlreadyCollectedForNextStar / GlobalVariables.starValuesLevel5[starsCollectedForThisLevel];
+                    pointsAlreadyCollectedForNextStar += speed;
 
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
         }
-        LevelControler.Instance.levelStarFinishParticles[loopIndex].SetActive(true);
-        LevelControler.Instance.levelFinishedStars[loopIndex].fillAmount = 1f;
+        LevelControler.Instance.levelStarFinishParticles[starsCollectedForThisLevel].SetActive(true);
+        LevelControler.Instance.levelFinishedStars[starsCollectedForThisLevel].fillAmount = 1f;
         SoundManager.Instance.Play_WinStar();
     }
 
